@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using App = Tack.SingletonMonoBehaviour<Tack.GoogleAnalyticsService>;
 using ObroLin;
 using Sick;
-using RSG;
 using ObroLin;
 
 namespace Jalrara {

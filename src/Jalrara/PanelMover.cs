@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
-using DG.Tweening.Plugins;
-using DG.Tweening.Core;
 
 namespace Jalrara
 {
@@ -283,7 +281,7 @@ namespace Jalrara
                 return false;
             }
 
-            if (foundationClass.param.state != Foundation.STATE.HAND)
+            if (foundationClass.param.state != Foundation.STATE.EMPTY)
             {
                 return false;
             }

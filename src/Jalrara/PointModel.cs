@@ -34,7 +34,7 @@ namespace Jalrara
 
         public void save(GameService.BOOT boot)
         {
-            if (boot == GameService.BOOT.LAUNCH)
+            if (boot == GameService.BOOT.INIT)
             {
                 SaveWrapper.setInt(KeyDefine.CURRENT_POINT, 0);
             }

@@ -44,7 +44,7 @@ namespace Jalrara
 
         public void save(GameService.BOOT boot)
         {
-            if (boot == GameService.BOOT.NEW)
+            if (boot == GameService.BOOT.INIT)
             {
                 SaveWrapper.setInt(KeyDefine.LAST_CURRENT_SCORE, 0);
             }

@@ -17,7 +17,7 @@ namespace Jalrara
 			Debug.Log (message);
 			Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.3f, () =>
 			{
-                ScreenShot.Instance.Take((string imagePath) => {
+                Tack.ScreenShotService.Instance.Take((string imagePath) => {
                     SocialConnector.Share(message, string.Empty, imagePath);
 					Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.3f, () =>
 					{

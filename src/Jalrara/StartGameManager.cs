@@ -18,7 +18,7 @@ namespace Jalrara
 
         public void save(GameService.BOOT boot)
         {
-            if (boot == GameService.BOOT.NEW)
+            if (boot == GameService.BOOT.INIT)
             {
                 Debug.Log("Reset Game");
                 SaveWrapper.setInt(KeyDefine.LAST_CURRENT_SCORE, 0);
@@ -44,7 +44,7 @@ namespace Jalrara
         {
             _commonStartPrefix();
 
-            if (boot == GameService.BOOT.NEW)
+            if (boot == GameService.BOOT.INIT)
             {
                 Debug.Log("Init Game");
                 _initGame();

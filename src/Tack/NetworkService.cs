@@ -3,7 +3,6 @@
  * JSON or the texture to a callback.
  */
 using UnityEngine;
-using UnityEngine.Networking;
 using System.Collections;
 
 using SimpleJSON;

@@ -1,0 +1,84 @@
+// Stands in for the Google Mobile Ads (AdMob) Unity plugin, namespace GoogleMobileAds.Api:
+// BannerView, InterstitialAd, AdRequest.Builder, AdSize, AdPosition, and the in-app purchase
+// interface ICustomInAppPurchase / PurchaseResolutionType. No ad network here: it records what was
+// requested and shown ("ad: banner loaded", "ad: interstitial shown", ...); an interstitial is
+// loaded as soon as LoadAd is called, and Show raises OnAdClosed at once.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+
+	public class AdSize
+	{
+		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
+		public int Width { get; }
+		public int Height { get; }
+		public AdSize(int width, int height) { Width = width; Height = height; }
+	}
+
+	public class AdRequest
+	{
+		public List<string> TestDevices { get; } = new List<string>();
+
+		public class Builder
+		{
+			readonly AdRequest request = new AdRequest();
+			public Builder AddTestDevice(string deviceId) { request.TestDevices.Add(deviceId); return this; }
+			public AdRequest Build() => request;
+		}
+	}
+
+	public class BannerView
+	{
+		public string AdUnitId { get; }
+		public bool IsLoaded { get; private set; }
+		public bool IsShown { get; private set; }
+
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { AdUnitId = adUnitId; }
+
+		public void LoadAd(AdRequest request) { IsLoaded = IsShown = true; EngineHost.Record("ad: banner loaded"); }
+		public void Hide() { IsShown = false; EngineHost.Record("ad: banner hidden"); }
+		public void Show() { IsShown = true; EngineHost.Record("ad: banner shown"); }
+		public void Destroy() { IsLoaded = IsShown = false; EngineHost.Record("ad: banner destroyed"); }
+	}
+
+	public class InterstitialAd
+	{
+		bool loaded;
+		public string AdUnitId { get; }
+		public event EventHandler<EventArgs> OnAdClosed;
+
+		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
+
+		public void LoadAd(AdRequest request) { loaded = true; EngineHost.Record("ad: interstitial loaded"); }
+		public bool IsLoaded() => loaded;
+
+		public void Show()
+		{
+			if (!loaded) return;
+			loaded = false;
+			EngineHost.Record("ad: interstitial shown");
+			OnAdClosed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Destroy() { loaded = false; }
+	}
+
+	public enum PurchaseResolutionType
+	{
+		RESOLUTION_CANCELED = 0,
+		RESOLUTION_FAILURE = 1,
+		RESOLUTION_INVALID_PRODUCT = 2,
+		RESOLUTION_SUCCESS = 3,
+	}
+
+	public interface ICustomInAppPurchase
+	{
+		string ProductId { get; }
+		void RecordResolution(PurchaseResolutionType resolution);
+	}
+}

@@ -1,0 +1,40 @@
+// Stands in for Unity Ads (namespace UnityEngine.Advertisements): Advertisement.isSupported,
+// Initialize, IsReady (true once initialized), Show(placement, ShowOptions) which records
+// "ad: video shown" and answers the result callback with ShowResult.Finished at once.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+		public string gamerSid { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		static Advertisement() { EngineHost.OnReset += () => isInitialized = testMode = false; }
+
+		public static bool isSupported => true;
+		public static bool isInitialized { get; private set; }
+		public static bool testMode { get; private set; }
+
+		public static void Initialize(string gameId, bool testMode = false)
+		{
+			isInitialized = true;
+			Advertisement.testMode = testMode;
+			EngineHost.Record("ad: unity ads initialized");
+		}
+
+		public static bool IsReady(string placementId = null) => isInitialized;
+
+		public static void Show(string placementId = null, ShowOptions showOptions = null)
+		{
+			if (!isInitialized) { showOptions?.resultCallback?.Invoke(ShowResult.Failed); return; }
+			EngineHost.Record("ad: video shown" + (placementId == null ? "" : " " + placementId));
+			showOptions?.resultCallback?.Invoke(ShowResult.Finished);
+		}
+	}
+}
