@@ -926,11 +926,11 @@ namespace Jalrara
 
         public void removeAdsPurchased()
         {
+            SaveWrapper.setBool(KeyDefine.IS_PURCHASED_REMOVE_ADS, true);
+            is_purchased_remove_ads = true;
             this.switchNextPanelHint(true);
             this.onNextPanelChange();
 
-            SaveWrapper.setBool(KeyDefine.IS_PURCHASED_REMOVE_ADS, true);
-            is_purchased_remove_ads = true;
             GameObject.Find ("AdMobManager").transform.GetComponent<Sick.AdMobManager> ().hideBanner();
             common.ui.render();
         }
