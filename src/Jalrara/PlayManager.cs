@@ -166,6 +166,7 @@ namespace Jalrara
                     _movieReward();
                     break;
                 case 9:
+                    GameService.changeAvalableState(true, false);
                     break;
                 case 10:
                     _movieReward();

@@ -224,6 +224,7 @@ namespace Jalrara {
 		private void _infoReview() {
 			if (SaveWrapper.getBool(KeyDefine.REVIEW_DONE, false)) {
 				// レビューしていれば、非表示。
+				GameService.changeAvalableState(true, false);
 				return;
 			}
 
@@ -236,6 +237,7 @@ namespace Jalrara {
 		private void _infoPurchase() {
 			if (SaveWrapper.getBool(KeyDefine.IS_PURCHASED_REMOVE_ADS, false)) {
 				// すでに購入後は、非表示。
+				GameService.changeAvalableState(true, false);
 				return;
 			}
 			float ui = BASE_DURATION;

@@ -1,6 +1,7 @@
 // Stands in for Unity Ads (namespace UnityEngine.Advertisements): Advertisement.isSupported,
 // Initialize, IsReady (true once initialized), Show(placement, ShowOptions) which records
 // "ad: video shown" and answers the result callback with ShowResult.Finished at once.
+// Tests may set isInitialized back to false (internal setter) for a video that is not ready.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -18,7 +19,7 @@ namespace UnityEngine.Advertisements
 		static Advertisement() { EngineHost.OnReset += () => isInitialized = testMode = false; }
 
 		public static bool isSupported => true;
-		public static bool isInitialized { get; private set; }
+		public static bool isInitialized { get; internal set; }
 		public static bool testMode { get; private set; }
 
 		public static void Initialize(string gameId, bool testMode = false)
