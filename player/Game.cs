@@ -206,8 +206,7 @@ after each command but help and quit the game runs 3 s of game time.";
             if (panel == null) return "no panel in the " + slot + " slot";
 
             Vector3 start = panel.transform.position;
-            // a finger never lands exactly on a centre: PanelMover._searchNearTag skips a cell at
-            // distance exactly 0 (its "no minimum yet" test), so aim a little beside the centre
+            // aim a little beside the centre, as a finger does
             Vector3 goal = jalrara.position.convertPosition(col, row) + new Vector3(0.03f, 0.04f, 0);
             EngineHost.MouseDown(panel.gameObject, ToScreen(start));
             EngineHost.Step();

@@ -22,6 +22,8 @@ namespace Jalrara.Tests
             Assert.NotEqual(Panel.COLOR.NONE, Game.Jalrara.deck.nextPanelColor);
             Assert.Equal(1, SaveWrapper.getInt(KeyDefine.BOOT_COUNT));
             Assert.True(SaveWrapper.getBool(KeyDefine.SOUND_ON));
+            Assert.True(SaveWrapper.getBool(KeyDefine.BGM_ON));
+            Assert.Equal(Define.BUNDLE_VERSION, SaveWrapper.getString(KeyDefine.FIRST_VERSION));
             NoScriptErrors();
 
             Game.Setup(DataDir, 1);
@@ -30,6 +32,25 @@ namespace Jalrara.Tests
             Assert.Equal("main", EngineHost.ActiveSceneName);
             EngineHost.Run(5f);
             Assert.Equal(2, SaveWrapper.getInt(KeyDefine.BOOT_COUNT));
+            NoScriptErrors();
+        }
+
+        [Fact]
+        public void AnUpdateKeepsTheBestScoreOfTheOldVersion_ClearsReviewDone_SavesTheNewVersion()
+        {
+            System.IO.Directory.CreateDirectory(DataDir);
+            EngineHost.DataPath = DataDir;
+            SaveWrapper.setInt(KeyDefine.BOOT_COUNT, 4);
+            SaveWrapper.setString(KeyDefine.CURRENT_VERSION, "0.9.0");
+            SaveWrapper.setInt(KeyDefine.BEST_SCORE, 1234);
+            SaveWrapper.setBool(KeyDefine.REVIEW_DONE, true);
+
+            Boot(4f);
+            Assert.Equal(1234, SaveWrapper.getInt("buckup_best_score_ver_0.9.0"));
+            Assert.False(SaveWrapper.getBool(KeyDefine.REVIEW_DONE));
+            Assert.Equal(Define.BUNDLE_VERSION, SaveWrapper.getString(KeyDefine.CURRENT_VERSION));
+            Assert.Equal(5, SaveWrapper.getInt(KeyDefine.BOOT_COUNT));
+            Assert.Equal(1234, ScoreModel.best_score);
             NoScriptErrors();
         }
     }

@@ -302,7 +302,7 @@ namespace Jalrara
             {
                 distance = Vector3.Distance(obj.transform.position, nowObj.transform.position);
 
-                if (Mathf.Approximately(min_distance, 0) || min_distance > distance)
+                if (nearObject == null || min_distance > distance)
                 {
                     min_distance = distance;
                     nearObject = obj;

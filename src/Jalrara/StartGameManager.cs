@@ -172,10 +172,7 @@ namespace Jalrara
                 }
             }
 
-            if (postedList.Count != 0)
-            {
-                StartCoroutine(_postLoadedPanel(postedList));
-            }
+            StartCoroutine(_postLoadedPanel(postedList));
         }
 		
         void _loadHandPanelList()
