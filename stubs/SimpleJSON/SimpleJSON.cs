@@ -1,8 +1,6 @@
 // Stands in for the SimpleJSON parser (namespace SimpleJSON): JSONNode.Parse, the string and int
-// indexers, Value, AsInt/AsFloat/AsBool, AsArray, Count, Children and ToString(), handing on to
-// System.Text.Json. As in SimpleJSON, a missing key or index (or text that is not JSON) gives a
+// indexers, Value, AsInt, Count and ToString(), handing on to System.Text.Json. As in SimpleJSON, a missing key or index (or text that is not JSON) gives a
 // node that equals null, whose Value is "" and AsInt is 0.
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -28,7 +26,7 @@ namespace SimpleJSON
 			}
 		}
 
-		static JSONNode Wrap(JsonNode n) => n is JsonArray ? new JSONArray(n) : new JSONNode(n);
+		static JSONNode Wrap(JsonNode n) => new JSONNode(n);
 
 		public JSONNode this[string aKey] =>
 			node is JsonObject o && aKey != null && o.TryGetPropertyValue(aKey, out var v) ? Wrap(v) : new JSONNode(null);
@@ -38,23 +36,10 @@ namespace SimpleJSON
 
 		public int Count => node is JsonArray a ? a.Count : node is JsonObject o ? o.Count : 0;
 
-		public IEnumerable<JSONNode> Children
-		{
-			get
-			{
-				if (node is JsonArray a) foreach (var v in a) yield return Wrap(v);
-				else if (node is JsonObject o) foreach (var kv in o) yield return Wrap(kv.Value);
-			}
-		}
-
 		public string Value =>
 			node is JsonValue v ? (v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : v.ToJsonString()) : "";
 
-		public double AsDouble => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0.0;
-		public int AsInt => (int)AsDouble;
-		public float AsFloat => (float)AsDouble;
-		public bool AsBool => bool.TryParse(Value, out var b) ? b : !string.IsNullOrEmpty(Value);
-		public JSONArray AsArray => this as JSONArray;
+		public int AsInt => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? (int)d : 0;
 
 		public override string ToString() => node == null ? "" : node.ToJsonString();
 
@@ -70,10 +55,5 @@ namespace SimpleJSON
 		public static bool operator !=(JSONNode a, object b) => !(a == b);
 		public override bool Equals(object obj) => this == obj;
 		public override int GetHashCode() => base.GetHashCode();
-	}
-
-	public class JSONArray : JSONNode
-	{
-		internal JSONArray(JsonNode node) : base(node) { }
 	}
 }
