@@ -31,7 +31,6 @@ namespace Area730.Notifications
 		public NotificationBuilder setBody(string body) { n.Body = body; return this; }
 		public NotificationBuilder setAlertOnlyOnce(bool flag) { n.AlertOnlyOnce = flag; return this; }
 		public NotificationBuilder setDelay(TimeSpan delay) { n.Delay = delay; return this; }
-		public NotificationBuilder setDelay(int delayMilliseconds) { n.Delay = TimeSpan.FromMilliseconds(delayMilliseconds); return this; }
 		public NotificationBuilder setAutoCancel(bool flag) { n.AutoCancel = flag; return this; }
 		public NotificationBuilder setSound(string name) { n.SoundName = name; return this; }
 		public NotificationBuilder setLargeIcon(string name) { n.LargeIcon = name; return this; }

@@ -34,8 +34,6 @@ namespace DG.Tweening
 			killed = true;
 		}
 		public void Pause() { paused = true; }
-		public void Play() { paused = false; }
-		public bool IsActive() => !killed;
 
 		internal virtual bool TargetLost() => target is not null && target == null;
 

@@ -4,7 +4,6 @@
 // requested and shown ("ad: banner loaded", "ad: interstitial shown", ...); an interstitial is
 // loaded as soon as LoadAd is called, and Show raises OnAdClosed at once.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -13,7 +12,6 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
 		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
 		public int Width { get; }
 		public int Height { get; }
@@ -22,12 +20,9 @@ namespace GoogleMobileAds.Api
 
 	public class AdRequest
 	{
-		public List<string> TestDevices { get; } = new List<string>();
-
 		public class Builder
 		{
 			readonly AdRequest request = new AdRequest();
-			public Builder AddTestDevice(string deviceId) { request.TestDevices.Add(deviceId); return this; }
 			public AdRequest Build() => request;
 		}
 	}
@@ -42,8 +37,6 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request) { IsLoaded = IsShown = true; EngineHost.Record("ad: banner loaded"); }
 		public void Hide() { IsShown = false; EngineHost.Record("ad: banner hidden"); }
-		public void Show() { IsShown = true; EngineHost.Record("ad: banner shown"); }
-		public void Destroy() { IsLoaded = IsShown = false; EngineHost.Record("ad: banner destroyed"); }
 	}
 
 	public class InterstitialAd

@@ -40,11 +40,6 @@ public class NotificationCenter
 		if (!list.Exists(o => ReferenceEquals(o, observer))) list.Add(observer);
 	}
 
-	public void RemoveObserver(Component observer, string name)
-	{
-		if (observers.TryGetValue(name, out var list)) list.RemoveAll(o => ReferenceEquals(o, observer));
-	}
-
 	public void PostNotification(Component aSender, string aName, Hashtable aData = null) =>
 		PostNotification(new Notification(aSender, aName, aData));
 

@@ -2,7 +2,6 @@
 // scripts call: Camera, RectTransformUtility, Renderer, SpriteRenderer, Canvas, Sprite, Texture,
 // Texture2D (real blank PNGs), TextAsset, Animator, ParticleSystem, AudioSource, AudioClip.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -17,11 +16,6 @@ public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 /// <summary>Orthographic: world (0,0) at the screen centre (plus the camera's x,y), 100 pixels a unit.</summary>
 public sealed class Camera : Behaviour {
 	public const float PixelsPerUnit = 100f;
-	[field: SerializeField] public bool orthographic { get; set; } = true;
-	[field: SerializeField] public float orthographicSize { get; set; } = 5.68f;
-	[field: SerializeField] public Color backgroundColor { get; set; } = Color.black;
-	public int pixelWidth => Screen.width;
-	public int pixelHeight => Screen.height;
 	/// <summary>First live active object tagged "MainCamera" or named "Main Camera" with an enabled Camera.</summary>
 	public static Camera main => EngineHost.live.Where(g => !g.destroyed && g.activeInHierarchy && (g.tag == "MainCamera" || g.name == "Main Camera"))
 		.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -40,26 +34,17 @@ public static class RectTransformUtility {
 }
 
 public class Renderer : Component {
-	[SerializeField] bool m_Enabled = true;
-	public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 	[field: SerializeField] public int sortingOrder { get; set; }
-	[field: SerializeField] public string sortingLayerName { get; set; } = "Default";
-	public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
 }
 
 public sealed class SpriteRenderer : Renderer {
 	[field: SerializeField] public Sprite sprite { get; set; }
 	[field: SerializeField] public Color color { get; set; } = Color.white;
-	[field: SerializeField] public bool flipX { get; set; }
-	[field: SerializeField] public bool flipY { get; set; }
 }
 
 public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 public sealed class Canvas : Behaviour {
 	[field: SerializeField] public int sortingOrder { get; set; }
-	[field: SerializeField] public bool overrideSorting { get; set; }
-	[field: SerializeField] public RenderMode renderMode { get; set; }
-	[field: SerializeField] public Camera worldCamera { get; set; }
 }
 
 public class Texture : Object {
@@ -93,31 +78,21 @@ public sealed class Sprite : Object {
 
 public class TextAsset : Object {
 	readonly byte[] data;
-	public TextAsset() : this("") { }
-	public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 	internal TextAsset(byte[] bytes) { data = bytes; }
-	public byte[] bytes => data;
 	public string text { get { int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0; return Encoding.UTF8.GetString(data, skip, data.Length - skip); } }
 	public override string ToString() => text;
 }
 
 public sealed class AudioClip : Object {
-	public float length => 1f;
 }
 
 /// <summary>Records "sound: clip name" when a clip plays (not when muted).</summary>
 public sealed class AudioSource : Behaviour {
 	[field: SerializeField] public AudioClip clip { get; set; }
-	[field: SerializeField] public float volume { get; set; } = 1f;
-	[field: SerializeField] public float pitch { get; set; } = 1f;
-	[field: SerializeField] public bool loop { get; set; }
 	[field: SerializeField] public bool mute { get; set; }
 	[field: SerializeField] public bool playOnAwake { get; set; }
 	public bool isPlaying { get; private set; }
 	public void Play() { isPlaying = clip != null; Sound(clip); }
-	public void Stop() => isPlaying = false;
-	public void Pause() => isPlaying = false;
-	public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
 	public void PlayOneShot(AudioClip c, float volumeScale) => Sound(c);
 	void Sound(AudioClip c) { if (c != null && !mute) EngineHost.Record("sound: " + c.name); }
 	internal override void EngineEnable() { if (playOnAwake && clip != null && !isPlaying) Play(); }
@@ -125,29 +100,18 @@ public sealed class AudioSource : Behaviour {
 
 public struct AnimatorStateInfo {
 	public float normalizedTime { get; internal set; }
-	public float length => 1f;
-	public bool IsName(string name) => true;
 }
 
-/// <summary>One 1 s state: normalizedTime = seconds since it was enabled (or Play) / 1 s.</summary>
+/// <summary>One 1 s state: normalizedTime = seconds since it was enabled / 1 s.</summary>
 public sealed class Animator : Behaviour {
-	readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 	float startTime;
 	public float speed { get; set; } = 1f;
 	internal override void EngineEnable() => startTime = Time.time;
 	public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = (Time.time - startTime) * speed };
-	public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => startTime = Time.time - normalizedTime;
-	public void SetInteger(string name, int value) => parameters[name] = value;
-	public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-	public void SetFloat(string name, float value) => parameters[name] = value;
-	public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-	public void SetBool(string name, bool value) => parameters[name] = value;
-	public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-	public void SetTrigger(string name) => parameters[name] = true;
-	public void ResetTrigger(string name) => parameters.Remove(name);
+	public void SetInteger(string name, int value) { }
 }
 
-/// <summary>Plays on awake; alive while playing, for 1 s (main.duration).</summary>
+/// <summary>Plays on awake; alive while playing, for 1 s.</summary>
 public sealed class ParticleSystem : Component {
 	[SerializeField] internal int m_MaxParticles = 1000;
 	[SerializeField] internal bool m_PlayOnAwake = true;
@@ -158,19 +122,12 @@ public sealed class ParticleSystem : Component {
 		readonly ParticleSystem ps;
 		internal MainModule(ParticleSystem ps) { this.ps = ps; }
 		public int maxParticles { get => ps.m_MaxParticles; set => ps.m_MaxParticles = value; }
-		public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
-		public float duration { get => ps.m_Duration; set => ps.m_Duration = value; }
 	}
 	public MainModule main => new MainModule(this);
 	internal override void EngineAwake() { if (m_PlayOnAwake) Play(); }
 	public void Play() { playing = true; startTime = Time.time; }
-	public void Play(bool withChildren) => Play();
-	public void Stop() => playing = false;
-	public void Stop(bool withChildren) => Stop();
-	public void Clear() { }
 	public bool isPlaying => playing && Time.time - startTime < m_Duration;
 	public bool IsAlive() => isPlaying;
-	public bool IsAlive(bool withChildren) => isPlaying;
 }
 
 internal static class Png {

@@ -98,7 +98,6 @@ public static class EngineHost {
 			pendingDestroys.RemoveAll(p => p.at <= Time.time);
 			foreach (var p in due) DestroyNow(p.obj, true);
 		}
-		Input.EndFrame();
 	}
 
 	static bool RunStarts() {

@@ -7,19 +7,7 @@ namespace UnityEngine {
 public struct Vector2 : IEquatable<Vector2> {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
-	public static Vector2 zero => new Vector2(0, 0);
-	public static Vector2 one => new Vector2(1, 1);
-	public static Vector2 up => new Vector2(0, 1);
-	public static Vector2 down => new Vector2(0, -1);
-	public static Vector2 left => new Vector2(-1, 0);
-	public static Vector2 right => new Vector2(1, 0);
-	public float magnitude => (float)Math.Sqrt(x * x + y * y);
 	public float sqrMagnitude => x * x + y * y;
-	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-	public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-	public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-	public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-	public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => a + (b - a) * t;
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -42,30 +30,11 @@ public struct Vector3 : IEquatable<Vector3> {
 	public Vector3(float x, float y) : this(x, y, 0) { }
 	public static Vector3 zero => new Vector3(0, 0, 0);
 	public static Vector3 one => new Vector3(1, 1, 1);
-	public static Vector3 up => new Vector3(0, 1, 0);
-	public static Vector3 down => new Vector3(0, -1, 0);
-	public static Vector3 left => new Vector3(-1, 0, 0);
-	public static Vector3 right => new Vector3(1, 0, 0);
-	public static Vector3 forward => new Vector3(0, 0, 1);
-	public static Vector3 back => new Vector3(0, 0, -1);
-	public float this[int i] {
-		get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
-		set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); }
-	}
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public float sqrMagnitude => x * x + y * y + z * z;
-	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-	public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 	public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-	public static Vector3 MoveTowards(Vector3 cur, Vector3 target, float maxDelta) {
-		Vector3 d = target - cur; float m = d.magnitude;
-		return m <= maxDelta || m == 0 ? target : cur + d / m * maxDelta;
-	}
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -120,19 +89,7 @@ public struct Quaternion : IEquatable<Quaternion> {
 public struct Color : IEquatable<Color> {
 	public float r, g, b, a;
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-	public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 	public static Color white => new Color(1, 1, 1, 1);
-	public static Color black => new Color(0, 0, 0, 1);
-	public static Color clear => new Color(0, 0, 0, 0);
-	public static Color red => new Color(1, 0, 0, 1);
-	public static Color green => new Color(0, 1, 0, 1);
-	public static Color blue => new Color(0, 0, 1, 1);
-	public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-	public static Color cyan => new Color(0, 1, 1, 1);
-	public static Color magenta => new Color(1, 0, 1, 1);
-	public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-	public static Color grey => gray;
-	public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 	public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
 	public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
 	public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
@@ -150,15 +107,10 @@ public struct Color : IEquatable<Color> {
 public struct Rect : IEquatable<Rect> {
 	public float x, y, width, height;
 	public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-	public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 	public float xMin => x;
 	public float yMin => y;
 	public float xMax => x + width;
 	public float yMax => y + height;
-	public Vector2 position => new Vector2(x, y);
-	public Vector2 size => new Vector2(width, height);
-	public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-	public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 	public static bool operator ==(Rect a, Rect b) => a.Equals(b);
 	public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 	public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
@@ -168,48 +120,13 @@ public struct Rect : IEquatable<Rect> {
 }
 
 public static class Mathf {
-	public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
-	public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
-	public static readonly float Epsilon = float.Epsilon;
 	public static float Abs(float f) => Math.Abs(f);
-	public static int Abs(int i) => Math.Abs(i);
-	public static float Min(float a, float b) => a < b ? a : b;
 	public static int Min(int a, int b) => a < b ? a : b;
-	public static float Min(params float[] v) { float m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
-	public static int Min(params int[] v) { int m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
-	public static float Max(float a, float b) => a > b ? a : b;
 	public static int Max(int a, int b) => a > b ? a : b;
-	public static float Max(params float[] v) { float m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
-	public static int Max(params int[] v) { int m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 	public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-	public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-	public static float MoveTowards(float cur, float target, float maxDelta) => Math.Abs(target - cur) <= maxDelta ? target : cur + Math.Sign(target - cur) * maxDelta;
-	public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-	public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
-	public static float Sin(float f) => (float)Math.Sin(f);
-	public static float Cos(float f) => (float)Math.Cos(f);
-	public static float Tan(float f) => (float)Math.Tan(f);
-	public static float Asin(float f) => (float)Math.Asin(f);
-	public static float Acos(float f) => (float)Math.Acos(f);
-	public static float Atan(float f) => (float)Math.Atan(f);
-	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float Sqrt(float f) => (float)Math.Sqrt(f);
-	public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-	public static float Exp(float p) => (float)Math.Exp(p);
-	public static float Log(float f) => (float)Math.Log(f);
-	public static float Log10(float f) => (float)Math.Log10(f);
-	public static float Floor(float f) => (float)Math.Floor(f);
-	public static float Ceil(float f) => (float)Math.Ceiling(f);
-	public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-	public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-	public static float Sign(float f) => f >= 0f ? 1f : -1f;
-	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 }
 
 public static class Random {
@@ -217,9 +134,5 @@ public static class Random {
 	public static void InitState(int seed) => rng = new System.Random(seed);
 	/// <summary>min inclusive, max exclusive (returns min when max &lt;= min).</summary>
 	public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-	/// <summary>min and max inclusive.</summary>
-	public static float Range(float min, float max) => min + (max - min) * value;
-	public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
-	public static Vector2 insideUnitCircle { get { float a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 }
 }

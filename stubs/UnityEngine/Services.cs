@@ -16,11 +16,6 @@ public static class Time {
 	public static float time { get; internal set; }
 	/// <summary>Fixed step of 1/60 s.</summary>
 	public static float deltaTime => 1f / 60f;
-	public static float unscaledDeltaTime => deltaTime;
-	public static float unscaledTime => time;
-	public static float realtimeSinceStartup => time;
-	public static float fixedDeltaTime { get; set; } = 1f / 60f;
-	public static float timeScale { get; set; } = 1f;
 	public static int frameCount { get; internal set; }
 }
 
@@ -44,13 +39,8 @@ public static class Application {
 	public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 	public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 	public static bool isEditor => false;
-	public static bool isPlaying => true;
-	public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 	public static string persistentDataPath => EngineHost.DataPath;
-	public static string temporaryCachePath => EngineHost.DataPath;
 	public static int targetFrameRate { get; set; } = -1;
-	public static string version { get; set; } = "1.0";
-	public static bool runInBackground { get; set; }
 	public static void OpenURL(string url) => EngineHost.Record("open url: " + url);
 	public static void Quit() => EngineHost.QuitRequested = true;
 	/// <summary>Writes a blank PNG of the screen's size to persistentDataPath/filename at the end of the frame.</summary>
@@ -66,7 +56,6 @@ public static class Application {
 public static class Screen {
 	public static int width { get; set; } = 640;
 	public static int height { get; set; } = 1136;
-	public static float dpi => 320f;
 }
 
 public static class QualitySettings {
@@ -74,23 +63,15 @@ public static class QualitySettings {
 }
 
 public static class Input {
-	static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+	static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 	public static Vector3 mousePosition { get; set; }
 	public static bool GetKey(KeyCode key) => held.Contains(key);
-	public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-	public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-	public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-	public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-	public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
-	public static bool anyKey => held.Count > 0;
-	public static bool anyKeyDown => down.Count > 0;
 	internal static void SetKey(KeyCode key, bool isDown) {
-		if (isDown && held.Add(key)) down.Add(key);
-		else if (!isDown && held.Remove(key)) up.Add(key);
+		if (isDown) held.Add(key);
+		else held.Remove(key);
 	}
 	internal static void SetMouse(Vector3 pos, bool isDown) { mousePosition = pos; SetKey(KeyCode.Mouse0, isDown); }
-	internal static void EndFrame() { down.Clear(); up.Clear(); }
-	internal static void Clear() { held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
+	internal static void Clear() { held.Clear(); mousePosition = Vector3.zero; }
 }
 
 /// <summary>Kept in one file, EngineHost.DataPath/PlayerPrefs.txt (loaded lazily; Save writes it).</summary>
@@ -170,45 +151,35 @@ public static class Resources {
 		}
 		return null;
 	}
-	public static void UnloadUnusedAssets() { }
 }
 
 public static class Debug {
 	static string Str(object m) => m?.ToString() ?? "Null";
 	public static void Log(object message) => EngineHost.LogSink?.Invoke(Str(message));
-	public static void Log(object message, Object context) => Log(message);
 	public static void LogWarning(object message) => EngineHost.LogSink?.Invoke("Warning: " + Str(message));
-	public static void LogWarning(object message, Object context) => LogWarning(message);
 	public static void LogError(object message) => EngineHost.LogSink?.Invoke("Error: " + Str(message));
-	public static void LogError(object message, Object context) => LogError(message);
-	public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-	public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-	public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 	public static void LogException(Exception e) => EngineHost.LogSink?.Invoke("Exception: " + e);
-	public static bool isDebugBuild => true;
 }
 
 /// <summary>GET of http(s) through HttpClient in the background, or file:// read from disk. Yieldable.</summary>
-public class WWW : CustomYieldInstruction, IDisposable {
+public class WWW : CustomYieldInstruction {
 	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 	/// <summary>Real seconds the first isDone check may block for a pending http request (game time runs faster than real time here).</summary>
 	public static float HostWaitSeconds = 10f;
 	readonly Task task;
 	bool waited;
 	byte[] data;
-	string err;
 	public string url { get; }
 	public WWW(string url) {
 		this.url = url;
 		if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
-			try { data = File.ReadAllBytes(new Uri(url).LocalPath); } catch (Exception e) { err = e.Message; }
+			try { data = File.ReadAllBytes(new Uri(url).LocalPath); } catch (Exception) { }
 			task = Task.CompletedTask;
 		} else task = Task.Run(async () => {
 			try {
 				using var resp = await http.GetAsync(url);
 				data = await resp.Content.ReadAsByteArrayAsync();
-				if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
-			} catch (Exception e) { err = e.Message; }
+			} catch (Exception) { }
 		});
 	}
 	public bool isDone {
@@ -218,14 +189,12 @@ public class WWW : CustomYieldInstruction, IDisposable {
 		}
 	}
 	public override bool keepWaiting => !isDone;
-	public string error => isDone ? err : null;
 	public byte[] bytes => isDone ? data ?? new byte[0] : new byte[0];
 	public string text { get { var b = bytes; int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0; return Encoding.UTF8.GetString(b, skip, b.Length - skip); } }
 	public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
-	public void Dispose() { }
 }
 
-public class AndroidJavaObject : IDisposable {
+public class AndroidJavaObject {
 	public readonly string className;
 	/// <summary>Host-set return values by method (or field) name.</summary>
 	public readonly Dictionary<string, object> Returns = new Dictionary<string, object>();
@@ -235,13 +204,7 @@ public class AndroidJavaObject : IDisposable {
 	object Note(string method, object[] args) { Calls.Add(method + "(" + string.Join(", ", args ?? new object[0]) + ")"); return Returns.TryGetValue(method, out var v) ? v : null; }
 	public void Call(string methodName, params object[] args) => Note(methodName, args);
 	public T Call<T>(string methodName, params object[] args) => Note(methodName, args) is T t ? t : default;
-	public void CallStatic(string methodName, params object[] args) => Note(methodName, args);
-	public T CallStatic<T>(string methodName, params object[] args) => Note(methodName, args) is T t ? t : default;
-	public T GetStatic<T>(string fieldName) => Returns.TryGetValue(fieldName, out var v) && v is T t ? t : default;
-	public T Get<T>(string fieldName) => GetStatic<T>(fieldName);
-	public void Dispose() { }
 }
-public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
 /// <summary>Sign-in and leaderboards: sign-in succeeds locally; scores are recorded.</summary>
 public static class Social {
@@ -262,28 +225,17 @@ public static class Social {
 namespace UnityEngine.SocialPlatforms {
 	public interface ILocalUser {
 		void Authenticate(System.Action<bool> callback);
-		void Authenticate(System.Action<bool, string> callback);
 		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
 	}
 	public sealed class LocalUser : ILocalUser {
 		public bool authenticated { get; internal set; }
-		public string userName => "Player";
-		public string id => "local";
 		public void Authenticate(System.Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
-		public void Authenticate(System.Action<bool, string> callback) { authenticated = true; callback?.Invoke(true, null); }
 	}
 }
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public string name { get; internal set; }
-		public bool isLoaded => true;
-	}
 	public static class SceneManager {
 		/// <summary>Loads at the end of the frame: destroys objects not kept, builds the registered scene.</summary>
 		public static void LoadScene(string sceneName) => EngineHost.pendingScene = sceneName;
-		public static Scene GetActiveScene() => new Scene { name = EngineHost.activeScene };
 	}
 }

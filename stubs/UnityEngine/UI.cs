@@ -3,12 +3,10 @@
 // UnityEngine.Events (UnityAction, UnityEvent with inspector-style persistent listeners).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	public abstract class UnityEventBase {
 		struct Persistent { public Object target; public string method; public Object argument; }
@@ -16,9 +14,6 @@ namespace UnityEngine.Events {
 		/// <summary>Host-only: inspector wiring (target = a Component; method called by reflection, with the argument if it takes one parameter). Survives Instantiate.</summary>
 		public void AddPersistentListener(Object target, string methodName, Object argument = null) =>
 			persistent.Add(new Persistent { target = target, method = methodName, argument = argument });
-		public int GetPersistentEventCount() => persistent.Count;
-		public Object GetPersistentTarget(int index) => persistent[index].target;
-		public string GetPersistentMethodName(int index) => persistent[index].method;
 		internal void CopyPersistentFrom(UnityEventBase src, Dictionary<Object, Object> map) {
 			persistent.Clear();
 			foreach (var p in src.persistent)
@@ -41,24 +36,9 @@ namespace UnityEngine.Events {
 	public class UnityEvent : UnityEventBase {
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
-		/// <summary>Removes the runtime (non-persistent) listeners, as in Unity.</summary>
-		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() {
 			InvokePersistent(null);
 			foreach (var c in calls.ToArray()) c();
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase {
-		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-		public void RemoveAllListeners() => calls.Clear();
-		public void Invoke(T0 arg0) {
-			InvokePersistent(arg0);
-			foreach (var c in calls.ToArray()) c(arg0);
 		}
 	}
 }
@@ -69,24 +49,16 @@ namespace UnityEngine.UI {
 	public class VertexHelper {
 		readonly List<Vector3> positions = new List<Vector3>();
 		readonly List<Color> colors = new List<Color>();
-		readonly List<int> indices = new List<int>();
 		public int currentVertCount => positions.Count;
-		public int currentIndexCount => indices.Count;
-		public void Clear() { positions.Clear(); colors.Clear(); indices.Clear(); }
+		public void Clear() { positions.Clear(); colors.Clear(); }
 		public void AddVert(Vector3 position, Color color, Vector2 uv0) { positions.Add(position); colors.Add(color); }
-		public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
-		public void PopulateUIVertex(ref Vector3 position, int i) => position = positions[i];
+		public void AddTriangle(int idx0, int idx1, int idx2) { }
 	}
 
 	public abstract class Graphic : MonoBehaviour {
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 		public virtual Color color { get => m_Color; set => m_Color = value; }
-		public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
 		public RectTransform rectTransform => (RectTransform)transform;
-		public Canvas canvas => GetComponentInParent<Canvas>();
-		public virtual void SetAllDirty() { }
-		public virtual void SetVerticesDirty() { }
 		/// <summary>The base puts a quad (4 vertices, 2 triangles) over the rect.</summary>
 		protected virtual void OnPopulateMesh(VertexHelper vh) {
 			vh.Clear();
@@ -100,7 +72,6 @@ namespace UnityEngine.UI {
 		}
 		/// <summary>Host/test: rebuilds the mesh through OnPopulateMesh and returns it.</summary>
 		public VertexHelper PopulateForHost() { var vh = new VertexHelper(); OnPopulateMesh(vh); return vh; }
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
@@ -108,10 +79,6 @@ namespace UnityEngine.UI {
 	public class Image : MaskableGraphic {
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		[field: SerializeField] public Sprite sprite { get; set; }
-		[field: SerializeField] public Type type { get; set; }
-		[field: SerializeField] public float fillAmount { get; set; } = 1f;
-		[field: SerializeField] public bool preserveAspect { get; set; }
-		public void SetNativeSize() { }
 	}
 
 	public class Text : MaskableGraphic {
@@ -119,18 +86,11 @@ namespace UnityEngine.UI {
 		public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 		[field: SerializeField] public int fontSize { get; set; } = 14;
 		[field: SerializeField] public TextAnchor alignment { get; set; }
-		[field: SerializeField] public FontStyle fontStyle { get; set; }
-		[field: SerializeField] public bool supportRichText { get; set; } = true;
-		public float preferredWidth => m_Text.Length * fontSize * 0.6f;
-		public float preferredHeight => fontSize * 1.2f * (1 + m_Text.Count(ch => ch == '\n'));
 	}
 
 	public class Selectable : MonoBehaviour {
 		[SerializeField] bool m_Interactable = true;
-		[field: SerializeField] public Graphic targetGraphic { get; set; }
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-		public virtual bool IsInteractable() => m_Interactable;
-		public bool IsActive() => isActiveAndEnabled;
 	}
 
 	public class Button : Selectable {
@@ -140,12 +100,6 @@ namespace UnityEngine.UI {
 	}
 
 	public class LayoutElement : MonoBehaviour {
-		[field: SerializeField] public bool ignoreLayout { get; set; }
-		[field: SerializeField] public float minWidth { get; set; } = -1;
-		[field: SerializeField] public float minHeight { get; set; } = -1;
-		[field: SerializeField] public float preferredWidth { get; set; } = -1;
-		[field: SerializeField] public float preferredHeight { get; set; } = -1;
 		[field: SerializeField] public float flexibleWidth { get; set; } = -1;
-		[field: SerializeField] public float flexibleHeight { get; set; } = -1;
 	}
 }
