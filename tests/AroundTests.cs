@@ -47,18 +47,11 @@ namespace Jalrara.Tests
 
         static string S(string key, params string[] args) => StringManager.Instance.get(key, args);
 
-        static string Open()
-        {
-            var c = Game.OpenDialog()?.transform.Find("Container");
-            string T(string n) => c.Find(n).GetComponent<Text>().text;
-            return c == null ? null : T("TitleText") + ": " + T("MessageText");
-        }
-
         // Reads and presses OK on every dialog that comes, as "TITLE: message".
         static List<string> Dialogs()
         {
             var seen = new List<string>();
-            for (EngineHost.Run(2f); Open() != null; EngineHost.Run(2f)) { seen.Add(Open()); Game.Choose(1); }
+            for (EngineHost.Run(2f); Dialog() != null; EngineHost.Run(2f)) { seen.Add(Dialog()); Game.Choose(1); }
             return seen;
         }
 
@@ -133,7 +126,7 @@ namespace Jalrara.Tests
             Seed((KeyDefine.PURE_PLAY_COUNT, 1));
             Boot(3f);
             Do("tap Gift", "tap RetryButton");
-            Assert.Equal("INFO: " + S("DIALOG_NOTIFICATION_PERMISSION"), Open());
+            Assert.Equal("INFO: " + S("DIALOG_NOTIFICATION_PERMISSION"), Dialog());
             Game.Choose(button);
             Assert.Equal(allowed, SaveWrapper.getBool(KeyDefine.IS_LOCAL_NOTIFICATION_AVAILABLE));
             Assert.Equal(new[] { "HINT: " + S("DIALOG_TUTORIAL_HINT_STAR01"), answer + ": " + S("DIALOG_NOTIFICATION_" + answer) }, Dialogs());
@@ -174,7 +167,7 @@ namespace Jalrara.Tests
             EngineHost.Run(2.9f);
             Assert.Equal("", SaveWrapper.getString(KeyDefine.NETWORK_CONFIG));
             EngineHost.Run(0.2f);
-            Assert.Null(Open());   // the first gesture has not ended
+            Assert.Null(Dialog());   // the first gesture has not ended
             string config = SaveWrapper.getString(KeyDefine.NETWORK_CONFIG);
             Assert.Equal(SimpleJSON.JSONNode.Parse(File.ReadAllText(new Uri(Game.DefaultConfigUrl()).LocalPath)).ToString(), config);
             SaveWrapper.setBool(KeyDefine.IS_FIRST_GESTURE_END, true);
@@ -185,10 +178,10 @@ namespace Jalrara.Tests
                 Do("quit");
                 Game.Setup(DataDir, 1);
                 EngineHost.Run(2.9f);
-                Assert.Null(Open());
+                Assert.Null(Dialog());
                 EngineHost.Run(1f);
-                shown.Add(Open());
-                if (Open() != null) Game.Choose(boot);   // OK, then CANCEL
+                shown.Add(Dialog());
+                if (Dialog() != null) Game.Choose(boot);   // OK, then CANCEL
                 EngineHost.Run(1f);
                 Assert.Equal(boot == 1 ? 1 : 0, Events.Count(e => e == "open url: https://news.example/jalrara"));
             }
@@ -203,7 +196,7 @@ namespace Jalrara.Tests
             Game.Setup(DataDir, 1, new Uri(Path.Combine(DataDir, "no-such-config.json")).AbsoluteUri);
             EngineHost.Run(15f);
             Assert.Equal("{\"kept\":1}", SaveWrapper.getString(KeyDefine.NETWORK_CONFIG));
-            Assert.Null(Open());
+            Assert.Null(Dialog());
             NoScriptErrors();
         }
 

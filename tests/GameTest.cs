@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using JalraraPlayer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +40,15 @@ namespace Jalrara.Tests
         }
 
         protected static List<string> Events => EngineHost.Events;
+
+        /// <summary>"title: message" of the open dialog, or null.</summary>
+        protected static string Dialog()
+        {
+            var d = Game.OpenDialog();
+            if (d == null) return null;
+            System.Func<string, string> text = p => d.transform.Find("Container/" + p).GetComponent<Text>().text;
+            return text("TitleText") + ": " + text("MessageText");
+        }
 
         protected static void NoScriptErrors() =>
             Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));

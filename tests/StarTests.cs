@@ -36,15 +36,6 @@ namespace Jalrara.Tests
         protected static GameObject View(string name) => GameObject.Find("Canvases/DialogCanvas").transform.Find(name).gameObject;
         protected static string Str(string key, params string[] args) => StringManager.Instance.get(key, args);
 
-        /// <summary>"title: message" of the open dialog, or null.</summary>
-        protected static string Dialog()
-        {
-            var d = Game.OpenDialog();
-            if (d == null) return null;
-            Func<string, string> text = p => d.transform.Find("Container/" + p).GetComponent<Text>().text;
-            return text("TitleText") + ": " + text("MessageText");
-        }
-
         /// <summary>What the game shows: "gift STARS", "movie", "TITLE: MESSAGE" of a dialog, or "".</summary>
         protected static string Shown()
         {
