@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,18 +13,17 @@ namespace JalraraPlayer
 {
     public static class Game
     {
-        /// <summary>Game time run after every command but help and quit (design §6: 3 s).</summary>
+        /// <summary>Game time run after every command but help and quit.</summary>
         public static float SecondsAfterCommand = 3f;
         /// <summary>Frames of a drag between the touch and the release.</summary>
         public const int DragFrames = 20;
 
         static bool registered;
-        static Dictionary<FieldInfo, object> initialStatics;
 
         public const string Help =
 @"commands:
   state                       board, hand, next colour, score/best/stars/turn, dialog, views, menu
-  drag left|center|right C R  drag a hand panel onto cell column C, row R (0-4; else off the board)
+  drag left|center|right C R  drag a hand panel onto cell column C, row R (0-4; 9 9 drops off the board)
   tap NAME [N]                press the N-th active button named NAME (default the first)
   choose N                    press the N-th button of the open dialog (1-based)
   back                        the Android back key for one frame
@@ -38,9 +36,8 @@ after each command but help and quit the game runs 3 s of game time.";
         // ------------------------------------------------------------------ boot
 
         /// <summary>
-        /// Starts a fresh game as a new process would: engine reset, the game's statics back to
-        /// their first values, data folder, seed, config URL, language, scenes and prefabs, then
-        /// the first scene "pv".
+        /// Starts the game: engine reset, data folder, seed, config URL, language, scenes and
+        /// prefabs, then the first scene "pv".
         /// </summary>
         public static void Setup(string dataDir, int? seed = null, string configUrl = null, string lang = null)
         {
@@ -48,7 +45,6 @@ after each command but help and quit the game runs 3 s of game time.";
             Directory.CreateDirectory(dataDir);
             EngineHost.DataPath = dataDir;
             EngineHost.Reset();
-            RestoreStatics();
 
             if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
             Define.NETWORK_CONFIG_URL = configUrl ?? DefaultConfigUrl();
@@ -86,35 +82,6 @@ after each command but help and quit the game runs 3 s of game time.";
             }
             Debug.LogWarning("stubs/server/config.json not found above " + AppContext.BaseDirectory);
             return new Uri(Path.Combine(EngineHost.DataPath, "no-config.json")).AbsoluteUri;
-        }
-
-        /// <summary>
-        /// The scripts keep state in statics (turn, score, flags) as Unity does for a whole process.
-        /// A second boot in one process (tests) starts from the values first seen.
-        /// </summary>
-        static void RestoreStatics()
-        {
-            if (initialStatics == null)
-            {
-                initialStatics = new Dictionary<FieldInfo, object>();
-                var assembly = typeof(GameService).Assembly;
-                var types = new HashSet<Type>();
-                foreach (var type in assembly.GetTypes())   // with closed bases such as SingletonMonoBehaviour<GameUtil>
-                    for (var t = type; t != null && t.Assembly == assembly; t = t.BaseType) types.Add(t);
-                foreach (var type in types)
-                {
-                    if (type.ContainsGenericParameters) continue;
-                    try
-                    {
-                        foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                            if (!f.IsLiteral && !f.IsInitOnly)
-                                initialStatics[f] = f.GetValue(null);
-                    }
-                    catch (Exception e) { Debug.LogWarning("statics of " + type + ": " + e.Message); }
-                }
-                return;
-            }
-            foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
         }
 
         // ------------------------------------------------------------------ commands

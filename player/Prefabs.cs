@@ -1,4 +1,4 @@
-// Prefabs by Resources path (design §6, /work/spec/prefabs.md). Built in prefab mode: assets that
+// Prefabs by Resources path. Built in prefab mode: assets that
 // Instantiate clones. Buttons use persistent listeners so each clone calls its own view.
 using System;
 using UnityEngine;

@@ -1,5 +1,5 @@
 // The engine scenes and prefabs, built in code: only the names, components, tags, field values and
-// button wiring that the scripts look up (design §6). Units: world 1 = 100 px; UI children are
+// button wiring that the scripts look up. Units: world 1 = 100 px; UI children are
 // placed in canvas pixels (anchoredPosition), the screen is 640x1136 with (0,0) at its centre.
 using System;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Area730.Notifications;
 using JalraraPlayer;
 using ObroLin;
 using UnityEngine;
@@ -144,15 +143,16 @@ namespace Jalrara.Tests
         {
             Boot();
             SaveWrapper.setBool(KeyDefine.IS_LOCAL_NOTIFICATION_AVAILABLE, allowed);
+            Events.Clear();
             Do(command);
             double inSeconds = (Sick.TimeClass.loadDateTime(KeyDefine.DATETIME_LN_GOAL) - DateTime.Now).TotalSeconds;
             Assert.InRange(inSeconds, 890, 900);   // 15 minutes while no time gift was got
-            var scheduled = AndroidNotifications.Scheduled.Select(n => n.Title + " / " + n.Body + " in " + n.Delay.TotalSeconds);
-            Assert.Equal(allowed ? new[] { S("APP_TITLE") + " / " + S("LN_MESSAGE01", "") + " in 900" } : new string[0], scheduled);
+            var scheduled = Events.Where(e => e.StartsWith("notification scheduled: "));
+            Assert.Equal(allowed ? new[] { "notification scheduled: " + S("APP_TITLE") + " / " + S("LN_MESSAGE01", "") + " in 900s" } : new string[0], scheduled);
             if (command == "pause")
             {
                 Do("resume");
-                Assert.Empty(AndroidNotifications.Scheduled);
+                Assert.Equal(allowed ? "notifications cancelled: 1" : null, Events.LastOrDefault(e => e.StartsWith("notifications cancelled")));
             }
             NoScriptErrors();
         }
@@ -162,7 +162,7 @@ namespace Jalrara.Tests
         [Fact]
         public void TheConfigIsKeptThreeSecondsAfterBoot_AndItsNoticeShowsUpToShowCountTimes_OkOpensItsUrl()
         {
-            Game.Setup(DataDir, 1);
+            Setup(1);
             while (EngineHost.ActiveSceneName != "main") EngineHost.Step();
             EngineHost.Run(2.9f);
             Assert.Equal("", SaveWrapper.getString(KeyDefine.NETWORK_CONFIG));
@@ -176,7 +176,7 @@ namespace Jalrara.Tests
             for (int boot = 1; boot <= 3; boot++)
             {
                 Do("quit");
-                Game.Setup(DataDir, 1);
+                Setup(1);
                 EngineHost.Run(2.9f);
                 Assert.Null(Dialog());
                 EngineHost.Run(1f);
@@ -193,7 +193,7 @@ namespace Jalrara.Tests
         public void AnUnreachableConfigUrl_ChangesNothingAndShowsNothing()
         {
             Seed((KeyDefine.NETWORK_CONFIG, "{\"kept\":1}"), (KeyDefine.SERVER_NOTICE_ID_ + 1, 0));
-            Game.Setup(DataDir, 1, new Uri(Path.Combine(DataDir, "no-such-config.json")).AbsoluteUri);
+            Setup(1, new Uri(Path.Combine(DataDir, "no-such-config.json")).AbsoluteUri);
             EngineHost.Run(15f);
             Assert.Equal("{\"kept\":1}", SaveWrapper.getString(KeyDefine.NETWORK_CONFIG));
             Assert.Null(Dialog());

@@ -1,4 +1,4 @@
-// Board jobs J3-J7 (design §8) through the start's commands. A board is set up the way the game
+// Board jobs J3-J7 through the start's commands. A board is set up the way the game
 // resumes a paused one: saved lists (SaveWrapper.setList) with IS_GAME_UNFINISHED, restored by
 // StartGameManager. Panels are written as the start prints them: RED1 (colour, level), WILD1 (a
 // colour wild), RED1* (a number wild), WILD1* (a number-and-colour wild).
@@ -168,7 +168,7 @@ namespace Jalrara.Tests
             var next = Game.Jalrara.deck.nextPanelColor;
             Do("pause");
 
-            Game.Setup(DataDir, 9);
+            Setup(9);
             EngineHost.Run(3f);
             Assert.Equal(board, Board());
             Assert.Equal(hand, Hand());
@@ -183,7 +183,7 @@ namespace Jalrara.Tests
             PlayerPrefs.Save();
             Resume("", turn: 4);
             Do("pause");
-            Game.Setup(DataDir, 9);
+            Setup(9);
             EngineHost.Run(3f);
             Assert.Equal(4, GameService.current_turn);
         }

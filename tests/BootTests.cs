@@ -10,7 +10,7 @@ namespace Jalrara.Tests
         [Fact]
         public void FirstBootShowsTheLogoThenDealsAGame_LaterBootsSkipTheLogo()
         {
-            Game.Setup(DataDir, 1);
+            Setup(1);
             EngineHost.Run(1f);
             Assert.Equal("pv", EngineHost.ActiveSceneName);
             EngineHost.Run(7f);
@@ -26,7 +26,7 @@ namespace Jalrara.Tests
             Assert.Equal(Define.BUNDLE_VERSION, SaveWrapper.getString(KeyDefine.FIRST_VERSION));
             NoScriptErrors();
 
-            Game.Setup(DataDir, 1);
+            Setup(1);
             EngineHost.Step();
             EngineHost.Step();
             Assert.Equal("main", EngineHost.ActiveSceneName);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using JalraraPlayer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,16 +19,40 @@ namespace Jalrara.Tests
         protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "jalrara-test-" + Guid.NewGuid().ToString("N"));
         protected readonly List<string> Log = new List<string>();
 
+        // The scripts keep state in statics (turn, score, flags) as Unity does for a whole process.
+        // Each boot here stands for a new process, so it puts them back to the values seen first.
+        static readonly Dictionary<FieldInfo, object> initialStatics = new Dictionary<FieldInfo, object>();
+
+        static GameTest()
+        {
+            var assembly = typeof(GameService).Assembly;
+            var types = new HashSet<Type>();
+            foreach (var type in assembly.GetTypes())   // with closed bases such as SingletonMonoBehaviour<GameUtil>
+                for (var t = type; t != null && t.Assembly == assembly; t = t.BaseType) types.Add(t);
+            foreach (var type in types.Where(t => !t.ContainsGenericParameters))
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        initialStatics[f] = f.GetValue(null);
+        }
+
         protected GameTest()
         {
             EngineHost.EventSink = null;
             EngineHost.LogSink = Log.Add;
         }
 
-        /// <summary>Boots from scene "pv" and runs until the game is in play (or the given seconds).</summary>
+        /// <summary>Boots from scene "pv" as a new process would (Game.Setup with the statics back to their first values).</summary>
+        protected void Setup(int seed, string configUrl = null, string lang = null)
+        {
+            EngineHost.Reset();
+            foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
+            Game.Setup(DataDir, seed, configUrl, lang);
+        }
+
+        /// <summary>Boots and runs until the game is in play (or the given seconds).</summary>
         protected void Boot(float seconds = 8f, int seed = 1, string lang = null)
         {
-            Game.Setup(DataDir, seed, null, lang);
+            Setup(seed, null, lang);
             EngineHost.Run(seconds);
         }
 

@@ -92,7 +92,7 @@ namespace Jalrara.Tests
             go.GetComponent<Animation>().AUTO_DESTROY = false;
             go.transform.localPosition = new Vector3(1, 2, 0);
             EngineHost.Step();
-            go.SendMessage("Shake");   // as an animation event does
+            typeof(Animation).GetMethod("Shake", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(go.GetComponent<Animation>(), null);   // as an animation event does
             var seen = new List<Vector3>();
             for (int i = 0; i < 20; i++) { EngineHost.Step(); seen.Add(go.transform.localPosition); }
             Assert.Contains(seen, p => p != new Vector3(1, 2, 0));

@@ -1,4 +1,4 @@
-// Menu jobs J8-J17 (design §8), driven through the start's commands.
+// Menu jobs J8-J17, driven through the start's commands.
 using System.Linq;
 using JalraraPlayer;
 using UnityEngine;

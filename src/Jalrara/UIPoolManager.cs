@@ -1,5 +1,5 @@
 /*
- * Pool of UI pieces under Canvases/UICanvas/UIPoolList: a few "+N" merge score texts and three
+ * Pool of UI pieces under uiPoolList (Canvases/UICanvas/UIPoolList, set in the scene): a few "+N" merge score texts and three
  * star balloons, cloned once from their prefabs and used in turn, plus the StarUntapArea that
  * closes the balloons when tapped beside them.
  */
@@ -19,7 +19,6 @@ namespace Jalrara {
         private int balloon_index = 0;
 
         private void Start() {
-            uiPoolList = GameObject.Find ("Canvases/UICanvas/UIPoolList");
             starUntapArea = uiPoolList.transform.FindChild ("StarUntapArea").gameObject;
             switchStarUntapArea (false);
 

@@ -1,7 +1,7 @@
 // Stands in for Area730's Android local notifications plugin (namespace Area730.Notifications):
 // NotificationBuilder's fluent setters and build(), AndroidNotifications.scheduleNotification,
-// cancelAll and clearAll. Nothing reaches a device: the scheduled notifications are kept in
-// AndroidNotifications.Scheduled and recorded as "notification scheduled: <title> / <body> in <N>s".
+// cancelAll and clearAll. Nothing reaches a device: the scheduled notifications are kept in a list
+// and recorded as "notification scheduled: <title> / <body> in <N>s".
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,9 +42,6 @@ namespace Area730.Notifications
 	{
 		static readonly List<Notification> scheduled = new List<Notification>();
 		static AndroidNotifications() { EngineHost.OnReset += scheduled.Clear; }
-
-		// The notifications scheduled and not cancelled since (tests read it).
-		public static IReadOnlyList<Notification> Scheduled => scheduled;
 
 		public static void scheduleNotification(Notification notification)
 		{

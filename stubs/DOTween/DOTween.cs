@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InBack, OutBack, OutElastic }
+	public enum Ease { Linear, OutQuad, InBack, OutBack, OutElastic }
 	public enum LoopType { Restart, Yoyo }
 	public enum RotateMode { Fast, FastBeyond360 }
 	public delegate void TweenCallback();
@@ -27,12 +27,7 @@ namespace DG.Tweening
 
 		internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
 
-		public void Kill(bool complete = false)
-		{
-			if (killed) return;
-			if (complete && loops >= 0) { Goto(FullDuration); killed = true; Fire(onComplete); }
-			killed = true;
-		}
+		public void Kill() { killed = true; }
 		public void Pause() { paused = true; }
 
 		internal virtual bool TargetLost() => target is not null && target == null;
@@ -102,8 +97,6 @@ namespace DG.Tweening
 			switch (e)
 			{
 				case Ease.Linear: return t;
-				case Ease.InQuad: return t * t;
-				case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
 				case Ease.InBack: return t * t * ((s + 1) * t - s);
 				case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;
 				case Ease.OutElastic:
@@ -225,12 +218,10 @@ namespace DG.Tweening
 			active.RemoveAll(t => t.killed || t.parent != null);
 		}
 
-		internal static int KillTarget(UnityEngine.Object target, bool complete)
+		internal static void KillTarget(UnityEngine.Object target)
 		{
-			int n = 0;
-			foreach (var t in active.ToArray())
-				if (!t.killed && t.parent == null && ReferenceEquals(t.target, target)) { t.Kill(complete); n++; }
-			return n;
+			foreach (var t in active)
+				if (t.parent == null && ReferenceEquals(t.target, target)) t.Kill();
 		}
 	}
 

@@ -83,7 +83,7 @@ namespace DG.Tweening
 				return p => r.color = new Color(L(s.r, endValue.r, p), L(s.g, endValue.g, p), L(s.b, endValue.b, p), L(s.a, endValue.a, p));
 			});
 
-		// Kills the tweens whose target is this component (returns how many).
-		public static int DOKill(this Component target, bool complete = false) => DOTween.KillTarget(target, complete);
+		// Kills the tweens whose target is this component, without completing them (the scripts pass no other complete).
+		public static void DOKill(this Component target, bool complete = false) => DOTween.KillTarget(target);
 	}
 }

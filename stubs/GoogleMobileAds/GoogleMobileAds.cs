@@ -8,14 +8,11 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+	public enum AdPosition { Top }
 
 	public class AdSize
 	{
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
-		public int Width { get; }
-		public int Height { get; }
-		public AdSize(int width, int height) { Width = width; Height = height; }
+		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
 	public class AdRequest
@@ -29,23 +26,18 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		public string AdUnitId { get; }
-		public bool IsLoaded { get; private set; }
-		public bool IsShown { get; private set; }
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
-		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { AdUnitId = adUnitId; }
-
-		public void LoadAd(AdRequest request) { IsLoaded = IsShown = true; EngineHost.Record("ad: banner loaded"); }
-		public void Hide() { IsShown = false; EngineHost.Record("ad: banner hidden"); }
+		public void LoadAd(AdRequest request) { EngineHost.Record("ad: banner loaded"); }
+		public void Hide() { EngineHost.Record("ad: banner hidden"); }
 	}
 
 	public class InterstitialAd
 	{
 		bool loaded;
-		public string AdUnitId { get; }
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
+		public InterstitialAd(string adUnitId) { }
 
 		public void LoadAd(AdRequest request) { loaded = true; EngineHost.Record("ad: interstitial loaded"); }
 		public bool IsLoaded() => loaded;
@@ -63,9 +55,6 @@ namespace GoogleMobileAds.Api
 
 	public enum PurchaseResolutionType
 	{
-		RESOLUTION_CANCELED = 0,
-		RESOLUTION_FAILURE = 1,
-		RESOLUTION_INVALID_PRODUCT = 2,
 		RESOLUTION_SUCCESS = 3,
 	}
 

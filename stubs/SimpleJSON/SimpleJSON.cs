@@ -17,7 +17,7 @@ namespace SimpleJSON
 		{
 			try
 			{
-				return Wrap(JsonNode.Parse(aJSON ?? "", documentOptions: new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }));
+				return Wrap(JsonNode.Parse(aJSON ?? ""));
 			}
 			catch (JsonException e)
 			{
@@ -42,8 +42,6 @@ namespace SimpleJSON
 		public int AsInt => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? (int)d : 0;
 
 		public override string ToString() => node == null ? "" : node.ToJsonString();
-
-		public static implicit operator string(JSONNode d) => d == null ? null : d.Value;
 
 		public static bool operator ==(JSONNode a, object b)
 		{

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace UnityTweetSharer
 {
-	public enum TweetResult { done, cancelled, failed }
+	public enum TweetResult { done }
 
 	public class TweetSharer : MonoBehaviour
 	{

@@ -6,7 +6,7 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-	public enum ShowResult { Failed, Skipped, Finished }
+	public enum ShowResult { Failed, Finished }
 
 	public class ShowOptions
 	{
@@ -15,16 +15,14 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		static Advertisement() { EngineHost.OnReset += () => isInitialized = testMode = false; }
+		static Advertisement() { EngineHost.OnReset += () => isInitialized = false; }
 
 		public static bool isSupported => true;
 		public static bool isInitialized { get; internal set; }
-		public static bool testMode { get; private set; }
 
 		public static void Initialize(string gameId, bool testMode = false)
 		{
 			isInitialized = true;
-			Advertisement.testMode = testMode;
 			EngineHost.Record("ad: unity ads initialized");
 		}
 

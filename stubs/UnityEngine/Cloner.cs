@@ -33,7 +33,7 @@ internal static class Cloner {
 	}
 
 	static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map) {
-		var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+		var go = new GameObject(src.name) { tag = src.tag };
 		go.active = src.active;
 		map[src] = go;
 		map[src.transform] = go.transform;

@@ -9,9 +9,8 @@ using System.Text;
 
 namespace UnityEngine {
 
-public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4 }
 
 /// <summary>Orthographic: world (0,0) at the screen centre (plus the camera's x,y), 100 pixels a unit.</summary>
 public sealed class Camera : Behaviour {
@@ -42,7 +41,6 @@ public sealed class SpriteRenderer : Renderer {
 	[field: SerializeField] public Color color { get; set; } = Color.white;
 }
 
-public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 public sealed class Canvas : Behaviour {
 	[field: SerializeField] public int sortingOrder { get; set; }
 }
@@ -53,27 +51,23 @@ public class Texture : Object {
 }
 
 public sealed class Texture2D : Texture {
-	public TextureFormat format { get; }
-	public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-	public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; this.format = format; }
+	public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 	public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 	public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 	/// <summary>A real blank PNG of the texture's size.</summary>
 	public byte[] EncodeToPNG() => Png.Blank(width, height);
-	/// <summary>Takes the size from a PNG header (other images keep the current size).</summary>
+	/// <summary>Takes the size from a PNG header.</summary>
 	public bool LoadImage(byte[] data) {
-		if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return data != null && data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8;
+		if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P') return false;
 		width = Png.BE(data, 16); height = Png.BE(data, 20);
 		return true;
 	}
 }
 
 public sealed class Sprite : Object {
-	public Texture2D texture { get; private set; }
-	public Rect rect { get; private set; }
-	public Vector2 pivot { get; private set; }
 	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-		new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+		new Sprite { name = texture != null ? texture.name : "" };
 }
 
 public class TextAsset : Object {
@@ -86,16 +80,9 @@ public class TextAsset : Object {
 public sealed class AudioClip : Object {
 }
 
-/// <summary>Records "sound: clip name" when a clip plays (not when muted).</summary>
+/// <summary>Records "sound: clip name" when a clip plays.</summary>
 public sealed class AudioSource : Behaviour {
-	[field: SerializeField] public AudioClip clip { get; set; }
-	[field: SerializeField] public bool mute { get; set; }
-	[field: SerializeField] public bool playOnAwake { get; set; }
-	public bool isPlaying { get; private set; }
-	public void Play() { isPlaying = clip != null; Sound(clip); }
-	public void PlayOneShot(AudioClip c, float volumeScale) => Sound(c);
-	void Sound(AudioClip c) { if (c != null && !mute) EngineHost.Record("sound: " + c.name); }
-	internal override void EngineEnable() { if (playOnAwake && clip != null && !isPlaying) Play(); }
+	public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) EngineHost.Record("sound: " + c.name); }
 }
 
 public struct AnimatorStateInfo {
@@ -105,9 +92,8 @@ public struct AnimatorStateInfo {
 /// <summary>One 1 s state: normalizedTime = seconds since it was enabled / 1 s.</summary>
 public sealed class Animator : Behaviour {
 	float startTime;
-	public float speed { get; set; } = 1f;
 	internal override void EngineEnable() => startTime = Time.time;
-	public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = (Time.time - startTime) * speed };
+	public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = Time.time - startTime };
 	public void SetInteger(string name, int value) { }
 }
 

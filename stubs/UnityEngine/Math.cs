@@ -78,8 +78,6 @@ public struct Quaternion : IEquatable<Quaternion> {
 		var r = q * new Quaternion(v.x, v.y, v.z, 0) * new Quaternion(-q.x, -q.y, -q.z, q.w);
 		return new Vector3(r.x, r.y, r.z);
 	}
-	public static bool operator ==(Quaternion a, Quaternion b) => Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
-	public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 	public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
 	public override bool Equals(object o) => o is Quaternion q && Equals(q);
 	public override int GetHashCode() => HashCode.Combine(x, y, z, w);
@@ -90,12 +88,6 @@ public struct Color : IEquatable<Color> {
 	public float r, g, b, a;
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public static Color white => new Color(1, 1, 1, 1);
-	public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-	public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-	public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-	public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-	public static Color operator *(float d, Color a) => a * d;
-	public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 	public static bool operator ==(Color a, Color b) => Math.Abs(a.r - b.r) < 1e-5f && Math.Abs(a.g - b.g) < 1e-5f && Math.Abs(a.b - b.b) < 1e-5f && Math.Abs(a.a - b.a) < 1e-5f;
 	public static bool operator !=(Color a, Color b) => !(a == b);
 	public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
@@ -111,8 +103,6 @@ public struct Rect : IEquatable<Rect> {
 	public float yMin => y;
 	public float xMax => x + width;
 	public float yMax => y + height;
-	public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-	public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 	public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
 	public override bool Equals(object o) => o is Rect r && Equals(r);
 	public override int GetHashCode() => HashCode.Combine(x, y, width, height);

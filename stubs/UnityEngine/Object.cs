@@ -51,7 +51,6 @@ public sealed class GameObject : Object {
 	internal bool active = true, asset, dontDestroy;
 	readonly Transform _transform;
 	public string tag { get; set; } = "Untagged";
-	public int layer { get; set; }
 
 	public GameObject(string name, params Type[] components) {
 		this.name = name;
@@ -90,10 +89,6 @@ public sealed class GameObject : Object {
 		yield return this;
 		foreach (var ch in _transform.children.ToArray()) foreach (var g in ch.gameObject.Descendants(includeInactive)) yield return g;
 	}
-	public void SendMessage(string methodName, object value = null) {
-		foreach (var c in comps.ToArray()) if (value == null) EngineHost.Call(c, methodName); else EngineHost.Call(c, methodName, value);
-	}
-
 	/// <summary>Name, or "A/B" path; active scene objects only.</summary>
 	public static GameObject Find(string name) {
 		if (name == null) return null;

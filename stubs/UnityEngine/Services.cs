@@ -19,20 +19,10 @@ public static class Time {
 	public static int frameCount { get; internal set; }
 }
 
-public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-public enum SystemLanguage {
-	Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-	Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-	Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish,
-	Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hugarian = Hungarian
-}
-public enum KeyCode {
-	None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-	Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-	A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-	UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-}
+public enum SystemLanguage { Chinese = 6, English = 10, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41 }
+public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
 public static class Application {
 	public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
@@ -120,12 +110,10 @@ public static class PlayerPrefs {
 }
 
 public static class Resources {
-	static readonly string[] textExt = { ".txt", ".csv", ".json", ".xml", ".bytes", ".html", ".htm", ".yaml", ".fnt" };
-	static readonly string[] imageExt = { ".png", ".jpg", ".jpeg" }, audioExt = { ".wav", ".mp3", ".ogg" };
 	internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 	public static Object Load(string path) => Load(path, typeof(Object));
 	public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-	/// <summary>GameObject: a prefab the host registered; TextAsset, Sprite/Texture2D, AudioClip: a file under EngineHost.ResourcesPath.</summary>
+	/// <summary>GameObject: a prefab the host registered; Sprite/Texture2D (.png), AudioClip (.wav), TextAsset (any other file): a file under EngineHost.ResourcesPath.</summary>
 	public static Object Load(string path, Type type) {
 		if (type.IsAssignableFrom(typeof(GameObject)) && EngineHost.GetPrefab(path) is GameObject p) return p;
 		string key = type.FullName + "|" + path;
@@ -136,15 +124,16 @@ public static class Resources {
 			if (!string.Equals(Path.GetFileNameWithoutExtension(file), name, StringComparison.OrdinalIgnoreCase)) continue;
 			string ext = Path.GetExtension(file).ToLowerInvariant();
 			Object r = null;
-			if (textExt.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset)))
-				r = new TextAsset(File.ReadAllBytes(file));
-			else if (imageExt.Contains(ext) && (type == typeof(Sprite) || type.IsAssignableFrom(typeof(Texture2D)))) {
+			if (ext == ".png") {
+				if (type != typeof(Sprite) && !type.IsAssignableFrom(typeof(Texture2D))) continue;
 				var tex = new Texture2D(1, 1);
 				tex.LoadImage(File.ReadAllBytes(file));
 				tex.name = name;
 				r = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
-			} else if (audioExt.Contains(ext) && type.IsAssignableFrom(typeof(AudioClip)))
-				r = new AudioClip();
+			} else if (ext == ".wav") {
+				if (type.IsAssignableFrom(typeof(AudioClip))) r = new AudioClip();
+			} else if (type.IsAssignableFrom(typeof(TextAsset)))
+				r = new TextAsset(File.ReadAllBytes(file));
 			if (r == null) continue;
 			r.name = Path.GetFileNameWithoutExtension(file);
 			return cache[key] = r;
@@ -164,8 +153,6 @@ public static class Debug {
 /// <summary>GET of http(s) through HttpClient in the background, or file:// read from disk. Yieldable.</summary>
 public class WWW : CustomYieldInstruction {
 	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-	/// <summary>Real seconds the first isDone check may block for a pending http request (game time runs faster than real time here).</summary>
-	public static float HostWaitSeconds = 10f;
 	readonly Task task;
 	bool waited;
 	byte[] data;
@@ -184,7 +171,7 @@ public class WWW : CustomYieldInstruction {
 	}
 	public bool isDone {
 		get {
-			if (!task.IsCompleted && !waited) { waited = true; task.Wait(TimeSpan.FromSeconds(HostWaitSeconds)); }
+			if (!task.IsCompleted && !waited) { waited = true; task.Wait(http.Timeout); }
 			return task.IsCompleted;
 		}
 	}
@@ -195,12 +182,11 @@ public class WWW : CustomYieldInstruction {
 }
 
 public class AndroidJavaObject {
-	public readonly string className;
 	/// <summary>Host-set return values by method (or field) name.</summary>
 	public readonly Dictionary<string, object> Returns = new Dictionary<string, object>();
 	/// <summary>Recorded calls: "method(arg, ...)".</summary>
 	public readonly List<string> Calls = new List<string>();
-	public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+	public AndroidJavaObject(string className, params object[] args) { }
 	object Note(string method, object[] args) { Calls.Add(method + "(" + string.Join(", ", args ?? new object[0]) + ")"); return Returns.TryGetValue(method, out var v) ? v : null; }
 	public void Call(string methodName, params object[] args) => Note(methodName, args);
 	public T Call<T>(string methodName, params object[] args) => Note(methodName, args) is T t ? t : default;

@@ -77,7 +77,6 @@ namespace UnityEngine.UI {
 	public abstract class MaskableGraphic : Graphic { }
 
 	public class Image : MaskableGraphic {
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		[field: SerializeField] public Sprite sprite { get; set; }
 	}
 

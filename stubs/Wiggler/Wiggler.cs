@@ -31,22 +31,20 @@ namespace Fie.Utility
 			if (!wiggling && transform != null) transform.localPosition = origin;
 		}
 
-		// Returns true while the shake goes on.
-		public bool UpdateWiggler(float deltaTime)
+		public void UpdateWiggler(float deltaTime)
 		{
-			if (!wiggling || transform == null) return false;
+			if (!wiggling || transform == null) return;
 			elapsed += deltaTime;
 			if (elapsed >= totalTime)
 			{
 				wiggling = false;
 				transform.localPosition = origin;
-				return false;
+				return;
 			}
 			float p = elapsed / totalTime, decay = 1f - p;
 			double phase = 2 * Math.PI * count * p;
 			float wx = (float)Math.Sin(phase) * decay, wy = (float)Math.Sin(phase * 2) * decay;
 			transform.localPosition = new Vector3(origin.x + range.x * wx, origin.y + range.y * wy, origin.z + range.z * wx);
-			return true;
 		}
 	}
 }
