@@ -23,7 +23,7 @@ namespace JalraraPlayer
         public const string Help =
 @"commands:
   state                       board, hand, next colour, score/best/stars/turn, dialog, views, menu
-  drag left|center|right C R  drag a hand panel onto cell column C, row R (0-4; 9 9 drops off the board)
+  drag left|center|right C R  drag a hand panel onto cell column C, row R (0-4; a column past the sides or row -1 lands on the edge; other rows drop off)
   tap NAME [N]                press the N-th active button named NAME (default the first)
   choose N                    press the N-th button of the open dialog (1-based)
   back                        the Android back key for one frame
@@ -299,7 +299,7 @@ after each command but help and quit the game runs 3 s of game time.";
             return list;
         }
 
-        static string TextOf(Transform t, string path)
+        public static string TextOf(Transform t, string path)
         {
             var c = t == null ? null : t.Find(path);
             if (c == null || !c.gameObject.activeSelf) return null;
@@ -425,7 +425,7 @@ after each command but help and quit the game runs 3 s of game time.";
 
         static string Quote(string text) => text == null ? "" : "\"" + text.Replace("\n", " / ") + "\"";
 
-        static string ButtonLabel(Button b)
+        public static string ButtonLabel(Button b)
         {
             string text = TextOf(b.transform, "Text");
             if (!string.IsNullOrEmpty(text)) return text;

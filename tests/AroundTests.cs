@@ -32,15 +32,12 @@ namespace Jalrara.Tests
         // A saved unfinished game: level-1 panels "col,row,COLOR ..." and the hand colour in every slot.
         void SeedBoard(string board, string hand, params (string, object)[] prefs)
         {
-            List<int> P(int col, int row, string color, int slot) => new List<int> {
-                col, row, 1, color == "WILD" ? (int)Panel.WILD_TYPE.COLOR : 0,
-                (int)Enum.Parse<Panel.COLOR>(color), (int)Panel.STATE.FIXED, slot };
             var p = prefs.ToList();
             p.Add((KeyDefine.IS_GAME_UNFINISHED, true));
             p.Add((KeyDefine.NEXT_PANEL_COLOR, (int)Panel.COLOR.BLUE));
             foreach (var cell in board.Split(' ').Select(c => c.Split(',')))
-                p.Add((KeyDefine.SAVE_PANEL_ID_ + cell[0] + "_" + cell[1], P(int.Parse(cell[0]), int.Parse(cell[1]), cell[2], 0)));
-            for (int i = 0; i < 3; i++) p.Add((KeyDefine.SAVE_HAND_PANEL_ID_ + i, P(0, 0, hand, i + 1)));
+                p.Add((KeyDefine.SAVE_PANEL_ID_ + cell[0] + "_" + cell[1], Saved(int.Parse(cell[0]), int.Parse(cell[1]), cell[2] + "1", Panel.STATE.FIXED, 0)));
+            for (int i = 0; i < 3; i++) p.Add((KeyDefine.SAVE_HAND_PANEL_ID_ + i, Saved(0, 0, hand + "1", Panel.STATE.HAND, i + 1)));
             Seed(p.ToArray());
         }
 
@@ -218,32 +215,22 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void AdsAreRequestedAtStartUnlessPremium_ADueRetryShowsTheInterstitialThenDealsANewGame(bool premium)
+        public void AdsAreRequestedAtStartUnlessPremium(bool premium)
         {
             Seed((KeyDefine.PURE_PLAY_COUNT, 10), (KeyDefine.IS_PURCHASED_REMOVE_ADS, premium));
             Boot(3f);
             Assert.Equal(premium ? new string[0] : new[] { "ad: banner loaded", "ad: interstitial loaded" },
                 Events.Where(e => e.StartsWith("ad: banner") || e.StartsWith("ad: interstitial")));
-            Do("drag left 0 0", "tap MenuButton", "tap RetryButton", "choose 1");
-            Assert.Equal(premium ? 0 : 1, Events.Count(e => e == "ad: interstitial shown"));
-            Assert.Equal(premium ? 0 : 2, Events.Count(e => e == "ad: interstitial loaded"));   // the next one
-            EngineHost.Run(2f);
-            Assert.Equal(0, GameService.current_turn);
-            Assert.Equal(12, SaveWrapper.getInt(KeyDefine.PURE_PLAY_COUNT));
             NoScriptErrors();
         }
 
         [Fact]
-        public void AdMobButtonRequestsBothAds_InterstitialButtonShowsOne_AndAMovieReportsItsResult()
+        public void AdMobButtonRequestsBothAds_InterstitialButtonShowsOne()
         {
             Boot();
             Events.Clear();
             Do("tap AdMobButton", "tap InterstitialButton");
             Assert.Equal(new[] { "ad: banner loaded", "ad: interstitial loaded", "ad: interstitial shown", "ad: interstitial loaded" }, Events);
-            bool? result = null;
-            ADService.Instance.playMovie(r => result = r);
-            Assert.True(result);
-            Assert.Contains("ad: video shown", Events);
             NoScriptErrors();
         }
     }

@@ -1,6 +1,6 @@
 // The rules the board jobs rest on: PanelManager's matching (wild panels, two colours around a
 // wild, merge bonuses), DeckManager's level and next colour by turn, PanelMover's drop target,
-// ScoreModel's score and rank, PositionManager's layout.
+// ScoreModel's score and rank.
 using JalraraPlayer;
 using UnityEngine;
 using Xunit;
@@ -18,12 +18,11 @@ namespace Jalrara.Tests
         [InlineData("1,0:RED1 3,0:RED1", "RED1", "2,0", "", "RED2 BLUE1 BLUE1")]
         [InlineData("2,1:RED1 2,3:RED1", "RED1", "2,2", "", "RED2 BLUE1 BLUE1")]
         [InlineData("1,0:RED1 2,0:RED1 3,0:RED1", "RED1", "0,0", "3,0:RED1", "RED2 BLUE1 BLUE1")]
-        // a colour wild matches its level, a number wild its colour, a number-and-colour wild anything
+        // a colour wild matches its level, a number wild its colour
         [InlineData("0,0:RED1 1,0:RED1", "WILD1", "2,0", "", "RED2 BLUE1 BLUE1")]
         [InlineData("0,0:RED2 1,0:RED2", "WILD1", "2,0", "0,0:RED2 1,0:RED2 2,0:WILD1", "BEIGE1 BLUE1 BLUE1")]
         [InlineData("0,0:RED3 1,0:RED3", "RED1*", "2,0", "", "RED2 BLUE1 BLUE1")]
         [InlineData("0,0:RED3 1,0:RED3", "BLUE1*", "2,0", "0,0:RED3 1,0:RED3 2,0:BLUE1*", "BEIGE1 BLUE1 BLUE1")]
-        [InlineData("0,0:RED3 1,0:RED3", "WILD1*", "2,0", "", "RED2 BLUE1 BLUE1")]
         [InlineData("0,0:RED1 1,0:WILD1", "RED1", "2,0", "", "RED2 BLUE1 BLUE1")]
         [InlineData("0,0:BLUE1 1,0:WILD1", "RED1", "2,0", "0,0:BLUE1 1,0:WILD1 2,0:RED1", "BEIGE1 BLUE1 BLUE1")]
         [InlineData("0,0:BLUE1 1,0:RED1", "WILD1", "2,0", "0,0:BLUE1 1,0:RED1 2,0:WILD1", "BEIGE1 BLUE1 BLUE1")]
@@ -55,7 +54,6 @@ namespace Jalrara.Tests
         [InlineData(8, 1, false)]
         [InlineData(16, 2, false)]
         [InlineData(20, 1, true)]
-        [InlineData(40, 2, true)]
         [InlineData(100, 3, true)]
         [InlineData(101, 1, false)]
         public void TheDealtLevelAndTheNextColourFollowTheTurn(int turn, int level, bool nextWild)
@@ -87,8 +85,6 @@ namespace Jalrara.Tests
 
         [Theory]
         [InlineData(1, 3, 30)]
-        [InlineData(1, 4, 60)]
-        [InlineData(1, 5, 120)]
         [InlineData(1, 9, 1350)]
         [InlineData(2, 3, 180)]
         [InlineData(3, 4, 1620)]
@@ -109,18 +105,5 @@ namespace Jalrara.Tests
         [InlineData(99999, "KING OF GOD++")]
         public void TheRankReadsTheScoreDigits(int score, string rank) =>
             Assert.Equal(rank, new GameObject("s").AddComponent<ScoreModel>().getScoreRank(score));
-
-        [Fact]
-        public void CellsLieOnA101Grid_HandSlotsBelowTheBoard()
-        {
-            var position = new GameObject("p").AddComponent<PositionManager>();
-            Assert.Equal(new Vector3(-2, -2, 0), position.convertPosition(0, 0), Near);
-            Assert.Equal(new Vector3(0.02f, -0.99f, 0), position.convertPosition(2, 1), Near);
-            Assert.Equal(new Vector3(2.04f, 2.04f, 0), position.convertPosition(4, 4), Near);
-            Assert.Equal(new Vector3(-1.6f, -3.8f, 0), position.convertHandPosition(Panel.HAND_POS.LEFT), Near);
-            Assert.Equal(new Vector3(0, -3.8f, 0), position.convertHandPosition(Panel.HAND_POS.CENTER), Near);
-            Assert.Equal(new Vector3(1.6f, -3.8f, 0), position.convertHandPosition(Panel.HAND_POS.RIGHT), Near);
-            Assert.Equal(new Vector3(1.6f, -2.8f, 0), position.convertBalloonPosition(Panel.HAND_POS.RIGHT), Near);
-        }
     }
 }

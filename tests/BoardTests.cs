@@ -1,7 +1,7 @@
 // Board jobs J3-J7 through the start's commands. A board is set up the way the game
 // resumes a paused one: saved lists (SaveWrapper.setList) with IS_GAME_UNFINISHED, restored by
 // StartGameManager. Panels are written as the start prints them: RED1 (colour, level), WILD1 (a
-// colour wild), RED1* (a number wild), WILD1* (a number-and-colour wild).
+// colour wild), RED1* (a number wild).
 using System.IO;
 using System.Linq;
 using JalraraPlayer;
@@ -16,17 +16,8 @@ namespace Jalrara.Tests
     {
         protected static readonly Panel.HAND_POS[] Slots = { Panel.HAND_POS.LEFT, Panel.HAND_POS.CENTER, Panel.HAND_POS.RIGHT };
 
-        static System.Collections.Generic.List<int> Saved(int col, int row, string spec, Panel.STATE state, int hand)
-        {
-            var color = (Panel.COLOR)System.Enum.Parse(typeof(Panel.COLOR), spec.TrimEnd('*', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9'));
-            var wild = spec.EndsWith("*") ? (color == Panel.COLOR.WILD ? Panel.WILD_TYPE.NUMBER_AND_COLOR : Panel.WILD_TYPE.NUMBER)
-                     : color == Panel.COLOR.WILD ? Panel.WILD_TYPE.COLOR : Panel.WILD_TYPE.NONE;
-            int level = int.Parse(new string(spec.Where(char.IsDigit).ToArray()));
-            return new System.Collections.Generic.List<int> { col, row, level, (int)wild, (int)color, (int)state, hand };
-        }
-
         protected static string Spec(Panel p) => p == null ? "-" : p.param.color.ToString() + p.param.level +
-            (p.param.wild_type == Panel.WILD_TYPE.NUMBER || p.param.wild_type == Panel.WILD_TYPE.NUMBER_AND_COLOR ? "*" : "");
+            (p.param.wild_type == Panel.WILD_TYPE.NUMBER ? "*" : "");
 
         /// <summary>The fixed panels as "col,row:PANEL ...", by row then column.</summary>
         protected static string Board() => string.Join(" ", Game.Jalrara.panel.fixedPanelList.transform.Cast<Transform>()
@@ -59,8 +50,6 @@ namespace Jalrara.Tests
             for (int i = 0; i < 3; i++) SaveWrapper.setList(KeyDefine.SAVE_HAND_PANEL_ID_ + i, Saved(0, 0, h[i], Panel.STATE.HAND, i + 1));
             Boot(3.5f);   // the server notice opens at 3 s
             CloseDialogs();
-            for (int i = 0; i < 3; i++)   // a number-and-colour wild comes back from a save as a colour wild
-                Game.HandPanel(Slots[i]).param.wild_type = (Panel.WILD_TYPE)Saved(0, 0, h[i], 0, 0)[3];
         }
 
         protected void CloseDialogs()

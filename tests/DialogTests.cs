@@ -21,7 +21,6 @@ namespace Jalrara.Tests
         }
 
         static Transform Part(string path) => Game.OpenDialog().transform.Find("Container/" + path);
-        static string Title() => Part("TitleText").GetComponent<Text>().text;
         static int Shown() => EngineHost.AllObjects.Count(o => o.GetComponent<DialogUI>() != null);
 
         [Fact]
@@ -33,14 +32,14 @@ namespace Jalrara.Tests
                 Add(t, B.OK, B.CANCEL).callback = b => pressed.Add(t + " " + b);
             EngineHost.Run(1f);
             Assert.Equal(1, Shown());
-            Assert.Equal("A", Title());
+            Assert.Equal("A: ", Dialog());
             Assert.False(Part("Image").gameObject.activeSelf);    // no image_path
             Assert.False(GameService.is_avalable);
             Do("drag left 1 1");                                   // play is blocked: the panel goes back
             Assert.Equal(0, GameService.current_turn);
             Do("choose 2");
             Assert.Equal(1, Shown());
-            Assert.Equal("B", Title());
+            Assert.Equal("B: ", Dialog());
             Do("choose 1", "choose 2");
             Assert.Equal(new[] { "A CANCEL", "B OK", "C CANCEL" }, pressed);
             Assert.Equal(0, Shown());

@@ -66,6 +66,15 @@ namespace Jalrara.Tests
 
         protected static List<string> Events => EngineHost.Events;
 
+        /// <summary>A panel as StartGameManager saves it; spec as the start prints it: RED1, WILD1 (a colour wild), RED1* (a number wild).</summary>
+        protected static List<int> Saved(int col, int row, string spec, Panel.STATE state, int hand)
+        {
+            var color = Enum.Parse<Panel.COLOR>(spec.TrimEnd('*', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9'));
+            var wild = spec.EndsWith("*") ? Panel.WILD_TYPE.NUMBER : color == Panel.COLOR.WILD ? Panel.WILD_TYPE.COLOR : Panel.WILD_TYPE.NONE;
+            int level = int.Parse(new string(spec.Where(char.IsDigit).ToArray()));
+            return new List<int> { col, row, level, (int)wild, (int)color, (int)state, hand };
+        }
+
         /// <summary>"title: message" of the open dialog, or null.</summary>
         protected static string Dialog()
         {

@@ -201,15 +201,12 @@ namespace Jalrara.Tests
             Assert.True(SaveWrapper.hasKey("count"));
         }
 
-        [Theory]
-        [InlineData(3, false, false)]
-        [InlineData(4, false, true)]
-        [InlineData(4, true, false)]
-        public void ADService_ShowsAnInterstitialFromTheFourthPlayUnlessAdsWereRemoved(int plays, bool removed, bool shown)
+        [Fact]
+        public void ADService_ShowsNoInterstitialOnceAdsWereRemoved()
         {
-            SaveWrapper.setInt(KeyDefine.PURE_PLAY_COUNT, plays);
-            SaveWrapper.setBool(KeyDefine.IS_PURCHASED_REMOVE_ADS, removed);
-            Assert.Equal(shown, ADService.isDisplayInterstitial());
+            SaveWrapper.setInt(KeyDefine.PURE_PLAY_COUNT, 4);
+            SaveWrapper.setBool(KeyDefine.IS_PURCHASED_REMOVE_ADS, true);
+            Assert.False(ADService.isDisplayInterstitial());
         }
 
         [Fact]

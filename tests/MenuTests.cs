@@ -28,23 +28,10 @@ namespace Jalrara.Tests
             return moved;
         }
 
-        static string Text(Transform t, string path) => t.Find(path).GetComponent<Text>().text;
-
         static void AssertDialog(string title, string message, params string[] labels)
         {
-            var d = Game.OpenDialog();
-            Assert.NotNull(d);
-            Assert.Equal(title, Text(d.transform, "Container/TitleText"));
-            Assert.Equal(message, Text(d.transform, "Container/MessageText"));
-            Assert.Equal(labels, Game.DialogButtons(d).Select(Label));
-        }
-
-        /// <summary>A dialog button's label, or OK / CANCEL for the icon DialogUI gives it.</summary>
-        static string Label(Button b)
-        {
-            string text = Text(b.transform, "Text");
-            if (text != "") return text;
-            return b.transform.Find("Icon").GetComponent<Image>().sprite.name == "icon_ok" ? "OK" : "CANCEL";
+            Assert.Equal(title + ": " + message, Dialog());
+            Assert.Equal(labels, Game.DialogButtons(Game.OpenDialog()).Select(Game.ButtonLabel));
         }
 
         static string Str(string key) => StringManager.Instance.get(key);
@@ -135,7 +122,7 @@ namespace Jalrara.Tests
             Played();
             var info = ViewT("InfoView");
             Do("tap MenuButton", "tap InfoButton");
-            Assert.Equal("More apps", Text(info, "Container/AppsButton/Text"));
+            Assert.Equal("More apps", Game.TextOf(info, "Container/AppsButton/Text"));
             Do("tap CloseButton", "tap LanguageButton");
             Assert.True(ViewOpen("LanguageView"));
             Do("tap CloseButton");
@@ -144,8 +131,8 @@ namespace Jalrara.Tests
             Assert.Equal("de", SaveWrapper.getString(KeyDefine.SELECTED_LANG));
             Assert.False(ViewOpen("LanguageView"));
             Do("tap InfoButton");
-            Assert.Equal("Weitere Apps", Text(info, "Container/AppsButton/Text"));
-            Assert.Equal("Webseite", Text(info, "Container/WebsiteButton/Text"));
+            Assert.Equal("Weitere Apps", Game.TextOf(info, "Container/AppsButton/Text"));
+            Assert.Equal("Webseite", Game.TextOf(info, "Container/WebsiteButton/Text"));
             Do("tap CloseButton", "tap ReviewButton");
             AssertDialog("INFO", "Gefällt dir Jalrara? Bitte bewerte uns!", "Bewerten", "Kontakt", "CANCEL");
             NoScriptErrors();

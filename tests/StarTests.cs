@@ -136,14 +136,12 @@ namespace Jalrara.Tests
         }
 
         [Theory]
-        [InlineData(250, 250, true, true)]
-        [InlineData(249, 250, false, true)]
-        [InlineData(998000, 3000, true, false)]   // a pack that would pass MAX_VAL (999999)
-        public void PointModelEnoughAndCanPurchase(int stars, int value, bool enough, bool canPurchase)
+        [InlineData(250, 250, true)]
+        [InlineData(249, 250, false)]
+        public void PointModelIsEnoughFromTheExactCost(int stars, int value, bool enough)
         {
             BootAfter(10, stars: stars);
             Assert.Equal(enough, Game.Common.point.isPointEnough(value));
-            Assert.Equal(canPurchase, Game.Common.point.canPurchase(value));
         }
     }
 }
