@@ -17,7 +17,7 @@ namespace Jalrara.Tests
         protected static readonly Panel.HAND_POS[] Slots = { Panel.HAND_POS.LEFT, Panel.HAND_POS.CENTER, Panel.HAND_POS.RIGHT };
 
         protected static string Spec(Panel p) => p == null ? "-" : p.param.color.ToString() + p.param.level +
-            (p.param.wild_type == Panel.WILD_TYPE.NUMBER ? "*" : "");
+            (p.param.wild_type == Panel.WILD_TYPE.NUMBER || p.param.wild_type == Panel.WILD_TYPE.NUMBER_AND_COLOR ? "*" : "");
 
         /// <summary>The fixed panels as "col,row:PANEL ...", by row then column.</summary>
         protected static string Board() => string.Join(" ", Game.Jalrara.panel.fixedPanelList.transform.Cast<Transform>()
