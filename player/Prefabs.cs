@@ -199,16 +199,15 @@ namespace JalraraPlayer
         }
 
         /// <summary>
-        /// MovieRewardDialog finds MoviewRewardButton and CloseButton and answers the buttons
-        /// RewardButton and CancelButton: each frame holds its button.
+        /// MovieRewardDialog finds and answers MoviewRewardButton and CloseButton.
         /// </summary>
         static GameObject MovieRewardView()
         {
             var root = View("MovieRewardView", typeof(MovieRewardDialog), out var c, out var v);
             Txt("TitleText", c, 0, 300, "GIFT!", 50);
             Txt("MessageText", c, 0, 120, "", 32, typeof(TextStringReplacer)).Get<TextStringReplacer>().key = "DIALOG_MOVIE_REWARD01";
-            Btn("RewardButton", Img("MoviewRewardButton", c, 0, -100), 0, 0, v, label: "MOVIE");
-            Btn("CancelButton", Img("CloseButton", c, 0, -250), 0, 0, v, label: "CLOSE");
+            Btn("MoviewRewardButton", c, 0, -100, v, label: "MOVIE");
+            Btn("CloseButton", c, 0, -250, v, label: "CLOSE");
             return root;
         }
     }

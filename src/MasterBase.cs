@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Reflection;
+using System.Globalization;
 
 #if UNITY_EDITOR
 using UnityEditor;
@@ -95,13 +96,13 @@ public class MasterBase {
             property.SetValue(this, value, null);
         }
         else if (property.PropertyType == typeof(double)) {
-            property.SetValue(this, double.Parse(value), null);
+            property.SetValue(this, double.Parse(value, CultureInfo.InvariantCulture), null);
         }
         else if (property.PropertyType == typeof(float)) {
-            property.SetValue(this, float.Parse(value), null);
+            property.SetValue(this, float.Parse(value, CultureInfo.InvariantCulture), null);
         }
         else if (property.PropertyType == typeof(decimal)) {
-            property.SetValue(this, decimal.Parse(value), null);
+            property.SetValue(this, decimal.Parse(value, CultureInfo.InvariantCulture), null);
         }
     }
 }

@@ -2,7 +2,7 @@
  * Shows a looping tutorial gesture: a hand sprite is placed at a start point, faded in, and moved
  * to an end point over and over. set converts both positions through one of two fixed coordinate
  * tables, chosen by is_horizontal, picks the hand image from is_flip, and starts an endless
- * DOTween sequence. delete fades the hand out and destroys it.
+ * DOTween sequence. delete stops the sequence, fades the hand out and destroys it.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -16,6 +16,8 @@ public class TutorialHand : MonoBehaviour {
     LEFT_DOWN,
     RIGHT_DOWN
   };
+
+  private Sequence sequence;
 
   public void set(POSITION from_pos, POSITION to_pos, bool is_horizontal = true, bool is_flip = false) {
     //スタート位置
@@ -39,7 +41,7 @@ public class TutorialHand : MonoBehaviour {
 
   private void _setMove(Vector3 to_vec) {
     //フェードイン -> 移動 -> フェードアウト -> ポーズ というSequenceを繰り替えす
-    var sequence = DOTween.Sequence ();
+    sequence = DOTween.Sequence ();
     // A loop count of -1 with Restart repeats the sequence forever, jumping back to the start
     // values each time. One cycle lasts 0.3 + 1.0 + 0.3 + 0.5 = 2.1 s.
     sequence.SetLoops (-1, LoopType.Restart);
@@ -51,6 +53,7 @@ public class TutorialHand : MonoBehaviour {
   }
 
   public void delete() {
+    sequence.Kill ();
     transform.GetComponent<SpriteRenderer> ().DOFade(0.0f, 0.3f).OnComplete (()=> {
 			Destroy(gameObject);
 		});

@@ -59,7 +59,11 @@ namespace Jalrara.Tests
             Boot();
             var tutorial = GameObject.Find("TutorialObjects").transform;
             Assert.Equal(new[] { "Hand(Clone)", "Arrow(Clone)" }, Game.Descendants(tutorial).Select(t => t.name));
-            Do("drag left 0 0");
+            var hand = tutorial.Find("Hand(Clone)");
+            EngineHost.Run(0.5f);   // the drop comes as the gesture pauses, so it would restart during the fade-out
+            Game.Drag(Panel.HAND_POS.LEFT, 0, 0);
+            var at = hand.localPosition;
+            for (int i = 0; i < 120 && hand != null; i++, EngineHost.Step()) Assert.Equal(at, hand.localPosition);   // the gesture stops as the hand fades out
             Assert.Equal(0, tutorial.childCount);
             Assert.True(SaveWrapper.getBool(KeyDefine.IS_FIRST_GESTURE_END));
             Assert.Equal(new[] { "HINT: " + S("DIALOG_TUTORIAL_THREE_MATCH01") }, Dialogs());

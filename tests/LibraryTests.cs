@@ -3,6 +3,7 @@ using System;
 using System.Buffers.Binary;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GoogleMobileAds.Android;
@@ -163,19 +164,21 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void MasterTableBase_LoadsTheRows_SkipsABadRowWithAWarning_AndReadsABlankNumberAsZero()
+        public void MasterTableBase_LoadsTheRows_SkipsABadRowWithAWarning_ReadsABlankNumberAsZero_AndAPointInAnyLocale()
         {
             string saved = EngineHost.ResourcesPath;
+            var culture = CultureInfo.CurrentCulture;
             try
             {
                 EngineHost.ResourcesPath = DataDir;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a comma decimal separator
                 File.WriteAllText(Path.Combine(DataDir, "rows.csv"), "key,count,rate\r\nA,3,0.5\r\nB,4\r\nC,,1.5\r\n\r\n");
                 var table = new MasterTableBase<Row>();
                 table.Load("rows");
-                Assert.Equal(new[] { "A 3 0.5", "C 0 1.5" }, table.All.Select(r => r.key + " " + r.count + " " + r.rate));
+                Assert.Equal(new[] { "A 3 0.5", "C 0 1.5" }, table.All.Select(r => FormattableString.Invariant($"{r.key} {r.count} {r.rate}")));
                 Assert.Contains("Warning: can't load: B,4", Log);
             }
-            finally { EngineHost.ResourcesPath = saved; }
+            finally { EngineHost.ResourcesPath = saved; CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

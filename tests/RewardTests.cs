@@ -62,7 +62,7 @@ namespace Jalrara.Tests
             Assert.Equal(play, PlayManager.pure_play_count);
             Assert.Equal(Text(shows), Shown());
             if (View("GiftView").activeSelf) Do("tap Gift", "tap RetryButton");
-            else if (View("MovieRewardView").activeSelf) Do("tap CancelButton");
+            else if (View("MovieRewardView").activeSelf) Do("tap CloseButton");
             else if (shows != "") Do("choose " + Game.DialogButtons(Game.OpenDialog()).Count);   // OK of a hint, else CANCEL
             Assert.Equal("", Shown());
             AssertPlayable();
@@ -125,12 +125,12 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(true, "gift 250")]
         [InlineData(false, "Hmm...: DIALOG_MOVIE_PLAY_FAILED")]
-        public void J21_RewardButtonPlaysTheMovieForA250StarGift_AFailedPlaySaysSo(bool ready, string shows)
+        public void J21_MovieButtonPlaysTheMovieForA250StarGift_AFailedPlaySaysSo(bool ready, string shows)
         {
             BootAfter(7);                      // the 8th game offers the movie reward
             Assert.Equal("movie", Shown());
             UnityEngine.Advertisements.Advertisement.isInitialized = ready;
-            Do("tap RewardButton");
+            Do("tap MoviewRewardButton");
             Assert.Equal(Text(shows), Shown());
             Assert.Equal(ready, Events.Contains("ad: video shown"));
             if (ready) Do("tap Gift", "tap RetryButton");

@@ -115,6 +115,20 @@ namespace Jalrara.Tests
         }
 
         [Fact]
+        public void AStarTapWhileTheMenuButtonShakes_StillOpensTheBalloons_AndLocksNoButton()
+        {
+            BootAfter(10, stars: 250);
+            Game.Drag(Panel.HAND_POS.LEFT, 0, 0);                         // while it is fixed, the menu button only shakes
+            Assert.Equal("pressed MenuButton", Game.Tap("MenuButton"));
+            Assert.Equal("pressed StarButton", Game.Tap("StarButton"));
+            EngineHost.Run(2f);
+            Assert.Equal("250 250 250", Balloons());
+            Do("tap StarUntapArea", "tap MenuButton");
+            Assert.True(Game.Common.ui.is_menu_on);
+            NoScriptErrors();
+        }
+
+        [Fact]
         public void StarButtonStaysOffUntilTheFirstStarHintWasShown()
         {
             BootAfter(10, stars: 999, save: () => SaveWrapper.setBool(KeyDefine.IS_DISPLAYED_HINT_FIRST_STAR, false));

@@ -178,9 +178,9 @@ namespace Jalrara {
 			_giftButton.interactable = false;
 
 			_giftOpenAnimation(() => {
-				_seq1.Pause();
-				_seq2.Pause();
-				_seq3.Pause();
+				_seq1.Kill();
+				_seq2.Kill();
+				_seq3.Kill();
 				_gift.gameObject.SetActive(false);
 				_star.gameObject.SetActive(true);
 				_retry.gameObject.SetActive(true);

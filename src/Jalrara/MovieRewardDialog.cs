@@ -51,10 +51,10 @@ namespace Jalrara {
 
         public void onButtonClick(GameObject buttonObj) {
             switch (buttonObj.name) {
-                case "CancelButton":
+                case "CloseButton":
                     _hide ();
                     break;
-                case "RewardButton":
+                case "MoviewRewardButton":
                     _movieReward ();
                     break;
 

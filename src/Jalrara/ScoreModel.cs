@@ -148,9 +148,9 @@ namespace Jalrara
             _scoreNotification();
         }
 
-        public void setTotalScore(int total_score)
+        public void setTotalScore(int val)
         {
-            total_score = Mathf.Min(total_score, MAX_VAL);
+            total_score = Mathf.Min(val, MAX_VAL);
             total_score = Mathf.Max(total_score, MIN_VAL);
 
             SaveWrapper.setInt(KeyDefine.TOTAL_SCORE, total_score);
@@ -158,9 +158,9 @@ namespace Jalrara
             _scoreNotification();
         }
 
-        public void setBestScore(int best_score)
+        public void setBestScore(int val)
         {
-            best_score = Mathf.Min(best_score, MAX_VAL);
+            best_score = Mathf.Min(val, MAX_VAL);
             best_score = Mathf.Max(best_score, MIN_VAL);
 
             SaveWrapper.setInt(KeyDefine.BEST_SCORE, best_score);

@@ -406,7 +406,11 @@ namespace Jalrara
 
         private void _shakeTransform(Transform t, Action callback)
         {
-            if(is_shaking) return;
+            if(is_shaking)
+            {
+                if(callback != null) callback();
+                return;
+            }
 
             is_shaking = true;
 

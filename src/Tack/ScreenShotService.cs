@@ -56,6 +56,7 @@ namespace Tack
             tex.ReadPixels(rect, 0, 0);
             tex.Apply();
             byte[] pngData = tex.EncodeToPNG();
+            Destroy(tex);
 			string screenShotPath = _getRectScreenShotPath();
 
 			// パスにあったやつを消しておく
