@@ -1,4 +1,4 @@
-// J24 tutorials, J25 local notification, J26 config and server notice, J27 analytics, J29 ads.
+// Tutorials, local notification, config and server notice, analytics, ads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,7 @@ namespace Jalrara.Tests
             return seen;
         }
 
-        // ----------------------------------------- J24
+        // ----------------------------------------- tutorials
 
         [Fact]
         public void FirstPlay_HandAndArrowShowUntilTheFirstPanelIsPlaced_ThenTheThreeMatchHint()
@@ -134,7 +134,7 @@ namespace Jalrara.Tests
             NoScriptErrors();
         }
 
-        // ----------------------------------------- J25
+        // ----------------------------------------- local notification
 
         [Theory]
         [InlineData("pause", true)]
@@ -158,7 +158,7 @@ namespace Jalrara.Tests
             NoScriptErrors();
         }
 
-        // ----------------------------------------- J26
+        // ----------------------------------------- config and server notice
 
         [Fact]
         public void TheConfigIsKeptThreeSecondsAfterBoot_AndItsNoticeShowsUpToShowCountTimes_OkOpensItsUrl()
@@ -201,7 +201,7 @@ namespace Jalrara.Tests
             NoScriptErrors();
         }
 
-        // ----------------------------------------- J27
+        // ----------------------------------------- analytics
 
         [Fact]
         public void Boot_SendsOneBootScreenView_AndSendEventSendsItsEvent()
@@ -214,7 +214,7 @@ namespace Jalrara.Tests
             NoScriptErrors();
         }
 
-        // ----------------------------------------- J29
+        // ----------------------------------------- ads
 
         [Theory]
         [InlineData(false)]

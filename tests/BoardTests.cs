@@ -1,4 +1,4 @@
-// Board jobs J3-J7 through the start's commands. A board is set up the way the game
+// Board jobs through the start's commands. A board is set up the way the game
 // resumes a paused one: saved lists (SaveWrapper.setList) with IS_GAME_UNFINISHED, restored by
 // StartGameManager. Panels are written as the start prints them: RED1 (colour, level), WILD1 (a
 // colour wild), RED1* (a number wild).
@@ -68,7 +68,7 @@ namespace Jalrara.Tests
     public class BoardTests : BoardGameTest
     {
         [Fact]
-        public void J3_APanelFixesOnAnEmptyCellAndTheAnnouncedColourIsDealt_OffTheBoardOrOnAFullCellItGoesBack()
+        public void APanelFixesOnAnEmptyCellAndTheAnnouncedColourIsDealt_OffTheBoardOrOnAFullCellItGoesBack()
         {
             Boot();
             var next = Game.Jalrara.deck.nextPanelColor;
@@ -90,7 +90,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J4_ThreeInALineMergeIntoThePlacedPanelOneLevelUp_ScoreTextAndBest()
+        public void ThreeInALineMergeIntoThePlacedPanelOneLevelUp_ScoreTextAndBest()
         {
             Resume("0,0:RED1 1,0:RED1 4,4:GREEN1", "RED1 BLUE1 BLUE1", score: 100);
             Place("left", 2, 0);
@@ -105,7 +105,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J5_OnTurn20TheNextPanelIsWild_AWildMatchTurnsThePlacedPanelWild()
+        public void OnTurn20TheNextPanelIsWild_AWildMatchTurnsThePlacedPanelWild()
         {
             Resume("0,0:RED1 1,0:RED1 3,0:BLUE1 4,0:BLUE1", "BLUE1 WILD1 BLUE1", turn: 20);
             Place("left", 4, 4);
@@ -121,7 +121,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J6_AFullBoardShowsTheCountedScoreRankAndBest_RetryDealsANewGame()
+        public void AFullBoardShowsTheCountedScoreRankAndBest_RetryDealsANewGame()
         {
             var board = string.Join(" ", Enumerable.Range(0, 25).Where(i => i != 12)
                 .Select(i => i % 5 + "," + i / 5 + ":" + (i % 2 == 0 ? "RED1" : "GREEN1")));
@@ -148,7 +148,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J7_PauseSavesTheGame_TheNextBootRestoresIt()
+        public void PauseSavesTheGame_TheNextBootRestoresIt()
         {
             Resume("0,0:RED1 3,1:WILD2 4,4:GREEN3*", "YELLOW2 WILD1 BLUE1", turn: 12, score: 70);
             Game.Common.point.gainPoint(300);

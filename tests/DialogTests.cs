@@ -1,4 +1,4 @@
-// J28: DialogManager's queue and DialogUI's dialogs, as the game's scripts add them.
+// DialogManager's queue and DialogUI's dialogs, as the game's scripts add them.
 using System.Collections.Generic;
 using System.Linq;
 using JalraraPlayer;
@@ -24,7 +24,7 @@ namespace Jalrara.Tests
         static int Shown() => EngineHost.AllObjects.Count(o => o.GetComponent<DialogUI>() != null);
 
         [Fact]
-        public void J28_DialogsAddedAtOnceShowInOrder_CallbackGetsThePressedType_PlayBlockedWhileOpen()
+        public void DialogsAddedAtOnceShowInOrder_CallbackGetsThePressedType_PlayBlockedWhileOpen()
         {
             Boot();
             var pressed = new List<string>();
@@ -50,7 +50,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J28_EachButtonTypeLooksAsDialogUISetsIt_ImagePathShowsItsSprite()
+        public void EachButtonTypeLooksAsDialogUISetsIt_ImagePathShowsItsSprite()
         {
             Boot();
             Add("T", B.OK, B.DOWNLOAD, B.CANCEL, B.REVIEW, B.MAIL, B.RETRY).image_path = "icon_star";
@@ -79,7 +79,7 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(1, "CANCEL")]
         [InlineData(2, null)]       // out of range: nothing is pressed, the dialog stays
-        public void J28_BackKeyPressesTheCancelIndexButton_WhenInRange(int cancelIndex, string pressed)
+        public void BackKeyPressesTheCancelIndexButton_WhenInRange(int cancelIndex, string pressed)
         {
             Boot();
             string got = null;

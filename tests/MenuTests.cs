@@ -1,4 +1,4 @@
-// Menu jobs J8-J17, driven through the start's commands.
+// Menu jobs, driven through the start's commands.
 using System.Linq;
 using JalraraPlayer;
 using UnityEngine;
@@ -39,7 +39,7 @@ namespace Jalrara.Tests
         static string[] Urls() => Events.Where(e => e.StartsWith("open url: ")).Select(e => e.Substring(10)).ToArray();
 
         [Fact]
-        public void J8_MenuOpensAfterTheFirstGesture_BackButtonClosesIt()
+        public void MenuOpensAfterTheFirstGesture_BackButtonClosesIt()
         {
             Played();
             Do("tap MenuButton");
@@ -55,7 +55,7 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(false)]   // the first panel not placed yet
         [InlineData(true)]    // a panel just dropped: play is not allowed while it is being fixed
-        public void J8_MenuButtonShakesAndOpensNothing(bool placing)
+        public void MenuButtonShakesAndOpensNothing(bool placing)
         {
             if (placing) { Played(); Game.Drag(Panel.HAND_POS.CENTER, 3, 3); }
             else Boot();
@@ -67,7 +67,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J9_RetryAsksFirst_CancelKeepsTheGame_OkStartsANewOne()
+        public void RetryAsksFirst_CancelKeepsTheGame_OkStartsANewOne()
         {
             Played();
             Do("tap MenuButton", "tap RetryButton");
@@ -85,7 +85,7 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(3, false)]
         [InlineData(4, true)]   // ADService.isDisplayInterstitial: more than 3 plays and not premium
-        public void J9_RetryShowsTheInterstitialBeforeTheNewGame_WhenItIsDue(int plays, bool shown)
+        public void RetryShowsTheInterstitialBeforeTheNewGame_WhenItIsDue(int plays, bool shown)
         {
             Played();
             SaveWrapper.setInt(KeyDefine.PURE_PLAY_COUNT, plays);   // the count PlayManager keeps over games
@@ -98,7 +98,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J10_SoundButtonSwitchesSoundAndIcon_SoundsOnlyWhileOn()
+        public void SoundButtonSwitchesSoundAndIcon_SoundsOnlyWhileOn()
         {
             Played();
             var icon = Find("Canvases/UICanvas/MenuUI/SoundButton/Icon").GetComponent<Image>();
@@ -117,7 +117,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J11_LanguageViewSavesTheChoice_TextsFollowIt()
+        public void LanguageViewSavesTheChoice_TextsFollowIt()
         {
             Played();
             var info = ViewT("InfoView");
@@ -139,7 +139,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J12_InfoViewOpensItsLinksAndTheMail_CloseButtonClosesIt()
+        public void InfoViewOpensItsLinksAndTheMail_CloseButtonClosesIt()
         {
             Played();
             Do("tap MenuButton", "tap InfoButton", "tap AppsButton", "tap WebsiteButton", "tap TwitterButton", "tap MailButton");
@@ -155,7 +155,7 @@ namespace Jalrara.Tests
         [InlineData(1, "review")]
         [InlineData(2, "mail")]
         [InlineData(3, null)]
-        public void J13_ReviewPrompt(int choice, string opens)
+        public void ReviewPrompt(int choice, string opens)
         {
             Played();
             Do("tap MenuButton", "tap ReviewButton");
@@ -169,7 +169,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J14_RankingOnAndroidIsUnderConstruction_SavedScoresReportedAtBoot()
+        public void RankingOnAndroidIsUnderConstruction_SavedScoresReportedAtBoot()
         {
             Played();
             Do("tap MenuButton", "tap RankingButton");
@@ -184,7 +184,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J15_RecommendAppAsksBeforeOpeningTheBrowser()
+        public void RecommendAppAsksBeforeOpeningTheBrowser()
         {
             Played();
             Do("tap MenuButton", "tap RecommendApp");
@@ -196,7 +196,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J16_BackKeyDuringPlayAsksToQuit_CancelGivesPlayBack_OkQuits()
+        public void BackKeyDuringPlayAsksToQuit_CancelGivesPlayBack_OkQuits()
         {
             Boot();
             Do("back");
@@ -211,7 +211,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J17_LogoTapPunchesIt_PremiumLogoTakesTheNextColourAndTheHintShows()
+        public void LogoTapPunchesIt_PremiumLogoTakesTheNextColourAndTheHintShows()
         {
             Played();
             var logo = Find("BaseCanvas/Logo").GetComponent<Image>();

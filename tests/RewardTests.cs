@@ -1,4 +1,4 @@
-// J19 (play-count events, gift view), J20 (time gift), J21 (movie reward), J23 (share), and the rules
+// Play-count events and the gift view, the time gift, the movie reward, sharing, and the rules
 // under them: PlayManager._checkEvent, GiftManager's time arithmetic, LocalNotification's wait.
 using System;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace Jalrara.Tests
         static string GiftText(string path) => View("GiftView").transform.Find("Container/" + path).GetComponent<Text>().text;
 
         [Fact]
-        public void J19_FirstGameShowsTheTutorial_TheRetriedSecondOneAFreeGiftOpenedAndClosed()
+        public void FirstGameShowsTheTutorial_TheRetriedSecondOneAFreeGiftOpenedAndClosed()
         {
             Boot();
             Assert.Equal(1, SaveWrapper.getInt(KeyDefine.PURE_PLAY_COUNT));
@@ -78,7 +78,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J20_AResumeAfterTheGoalTimeOpensAFreeGiftOf100()
+        public void AResumeAfterTheGoalTimeOpensAFreeGiftOf100()
         {
             BootAfter(10, save: () => SaveWrapper.setInt(KeyDefine.TOTAL_WAIT_SEC, 500));
             PausedSecondsAgo(20 * 60);
@@ -125,7 +125,7 @@ namespace Jalrara.Tests
         [Theory]
         [InlineData(true, "gift 250")]
         [InlineData(false, "Hmm...: DIALOG_MOVIE_PLAY_FAILED")]
-        public void J21_MovieButtonPlaysTheMovieForA250StarGift_AFailedPlaySaysSo(bool ready, string shows)
+        public void MovieButtonPlaysTheMovieForA250StarGift_AFailedPlaySaysSo(bool ready, string shows)
         {
             BootAfter(7);                      // the 8th game offers the movie reward
             Assert.Equal("movie", Shown());
@@ -140,7 +140,7 @@ namespace Jalrara.Tests
         }
 
         [Fact]
-        public void J23_ResultShareTweetsForA100StarGiftOnceAGame_TheGiftViewSharesThroughSocialConnector()
+        public void ResultShareTweetsForA100StarGiftOnceAGame_TheGiftViewSharesThroughSocialConnector()
         {
             BootAfter(10, save: () =>          // paused on a full board: the boot restores it, the game is over
             {

@@ -1,4 +1,4 @@
-// J22: the shop, its products and purchases (the store stand-in answers unpaid unless a test sets Paid).
+// The shop, its products and purchases (the store stand-in answers unpaid unless a test sets Paid).
 using System.Linq;
 using JalraraPlayer;
 using Store;
@@ -14,7 +14,7 @@ namespace Jalrara.Tests
         static string Label(string button) => View("PurchaseView").transform.Find("Container/" + button + "/Text").GetComponent<Text>().text;
 
         [Fact]
-        public void J22_ShopButtonOpensTheProducts_EachPurchaseIsNotPaidAndSaysSo()
+        public void ShopButtonOpensTheProducts_EachPurchaseIsNotPaidAndSaysSo()
         {
             BootAfter(10);
             Do("tap MenuButton", "tap ShopButton");

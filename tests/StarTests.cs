@@ -1,4 +1,4 @@
-// J18 (star button and balloons) and the rules under the stars: PointManager's costs, PointModel's limits.
+// The star button and balloons, and the rules under the stars: PointManager's costs, PointModel's limits.
 using System;
 using System.IO;
 using System.Linq;
@@ -68,7 +68,7 @@ namespace Jalrara.Tests
         static Panel.Param Hand(Panel.HAND_POS slot) => Game.HandPanel(slot).param;
 
         [Fact]
-        public void J18_BalloonsCost250Then500Then999_ATapTurnsThatPanelWild_UntapCloses_NoneAfterThreeUses()
+        public void BalloonsCost250Then500Then999_ATapTurnsThatPanelWild_UntapCloses_NoneAfterThreeUses()
         {
             BootAfter(10, stars: 250 + 500 + 999);
             Do("tap StarButton");
