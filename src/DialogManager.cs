@@ -62,7 +62,7 @@ public class DialogManager : MonoBehaviour {
             return;
         }
         currentParam = queue.Dequeue();
-        current = (GameObject)Instantiate(Resources.Load<GameObject>(PREFAB_PATH));
+        current = Instantiate(Resources.Load<GameObject>(PREFAB_PATH));
         current.name = "DialogView";
         current.transform.SetParent(GameObject.Find("Canvases/DialogCanvas").transform, false);
         current.GetComponent<DialogUI>().render(currentParam);

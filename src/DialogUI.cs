@@ -182,12 +182,12 @@ public class DialogUI : MonoBehaviour {
     private Transform _createButton() {
         // Clones have no parent until render calls SetParent with worldPositionStays false, so
         // they take their layout from the container.
-        GameObject goButton = Instantiate(_button.gameObject) as GameObject;
+        GameObject goButton = Instantiate(_button.gameObject);
         return goButton.transform;
     }
     // Spacerを複製する
     private Transform _createSpacer() {
-        GameObject goSpacer = Instantiate(_spacer.gameObject) as GameObject;
+        GameObject goSpacer = Instantiate(_spacer.gameObject);
         return goSpacer.transform;
     }
 }

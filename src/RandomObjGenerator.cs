@@ -15,7 +15,7 @@ public class RandomObjGenerator : MonoBehaviour {
         int randIndex = UnityEngine.Random.Range(0, max);
         Debug.Log("randIndex is " + randIndex);
         if (prefabs[randIndex] != null) {
-            GameObject go = Instantiate(prefabs[randIndex]) as GameObject;//Resources.LoadだとMissingPrefabにはならなくてAssert発生するので
+            GameObject go = Instantiate(prefabs[randIndex]);//Resources.LoadだとMissingPrefabにはならなくてAssert発生するので
             if (instanceObjectName != string.Empty) {
                 go.name = instanceObjectName;
             }

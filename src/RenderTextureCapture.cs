@@ -25,7 +25,7 @@ public class RenderTextureCapture : MonoBehaviour {
 
     protected void Take() {
         Texture2D texture2D = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
-        texture2D.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
+        texture2D.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         texture2D.Apply();
         this.Texture = texture2D;
     }

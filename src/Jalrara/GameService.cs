@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
-using App = Tack.SingletonMonoBehaviour<Tack.GoogleAnalyticsService>;
 using ObroLin;
 using Sick;
-using ObroLin;
 
 namespace Jalrara {
 	/// <summary>
@@ -71,7 +69,7 @@ namespace Jalrara {
 			_debug();
 			QualitySettings.vSyncCount = 0;
 			Application.targetFrameRate = 60;
-			App.Instance.init();
+			Tack.GoogleAnalyticsService.Instance.init();
 			RankingUtility.Auth();
 
 			// 予め初期化しておく

@@ -19,7 +19,7 @@ namespace Jalrara
         {
             common = GameObject.Find("CommonClasses").transform.GetComponent<CommonClasses>();
 
-			Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.1f, () =>
+			GameUtil.Instance.wait(0.1f, () =>
 			{
 				init();
 			});

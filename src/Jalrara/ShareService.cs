@@ -15,11 +15,11 @@ namespace Jalrara
         public static void share(string message, System.Action callback)
         {
 			Debug.Log (message);
-			Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.3f, () =>
+			GameUtil.Instance.wait(0.3f, () =>
 			{
                 Tack.ScreenShotService.Instance.Take((string imagePath) => {
                     SocialConnector.Share(message, string.Empty, imagePath);
-					Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.3f, () =>
+					GameUtil.Instance.wait(0.3f, () =>
 					{
 						callback();
 					});

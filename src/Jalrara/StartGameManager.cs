@@ -67,7 +67,7 @@ namespace Jalrara
         {
             GameService.current_turn = SaveWrapper.getInt(KeyDefine.LAST_CURRENT_TURN, 0);
 
-			Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(0.05f, () =>
+			GameUtil.Instance.wait(0.05f, () =>
 			{
                 _loadHandPanelList();
                 _loadFixedPanelList();
@@ -80,7 +80,7 @@ namespace Jalrara
 
         private void _commonStartSuffix()
         {
-            Tack.SingletonMonoBehaviour<GameUtil>.Instance.wait(1f, () =>
+            GameUtil.Instance.wait(1f, () =>
             {
                 common.game.changeState(GameService.STATE.PLAYING);
             });

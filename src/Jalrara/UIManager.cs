@@ -132,37 +132,37 @@ namespace Jalrara
 
             //making prefabs
             infoDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/InfoView");
-            infoDialogPrefab = (GameObject)Instantiate(infoDialogPrefab);
+            infoDialogPrefab = Instantiate(infoDialogPrefab);
             infoDialogPrefab.transform.SetParent(dialogCanvas, false);
             infoDialogPrefab.name = "InfoView";
             infoDialogPrefab.gameObject.SetActive(false);
 
             languageDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/LanguageView");
-            languageDialogPrefab = (GameObject)Instantiate(languageDialogPrefab);
+            languageDialogPrefab = Instantiate(languageDialogPrefab);
             languageDialogPrefab.transform.SetParent(dialogCanvas, false);
             languageDialogPrefab.name = "LanguageView";
             languageDialogPrefab.gameObject.SetActive(false);
 
             purchaseDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/PurchaseView");
-            purchaseDialogPrefab = (GameObject)Instantiate(purchaseDialogPrefab);
+            purchaseDialogPrefab = Instantiate(purchaseDialogPrefab);
             purchaseDialogPrefab.transform.SetParent(dialogCanvas, false);
             purchaseDialogPrefab.name = "PurchaseView";
             purchaseDialogPrefab.gameObject.SetActive(false);
 
             resultDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/ResultView");
-            resultDialogPrefab = (GameObject)Instantiate(resultDialogPrefab);
+            resultDialogPrefab = Instantiate(resultDialogPrefab);
             resultDialogPrefab.transform.SetParent(dialogCanvas, false);
             resultDialogPrefab.name = "ResultView";
             resultDialogPrefab.gameObject.SetActive(false);
 
             giftDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/GiftView");
-            giftDialogPrefab = (GameObject)Instantiate(giftDialogPrefab);
+            giftDialogPrefab = Instantiate(giftDialogPrefab);
             giftDialogPrefab.transform.SetParent(dialogCanvas, false);
             giftDialogPrefab.name = "GiftView";
             giftDialogPrefab.gameObject.SetActive(false);
 
             movieDialogPrefab = Resources.Load<GameObject>("Prefab/UIs/MovieRewardView");
-            movieDialogPrefab = (GameObject)Instantiate(movieDialogPrefab);
+            movieDialogPrefab = Instantiate(movieDialogPrefab);
             movieDialogPrefab.transform.SetParent(dialogCanvas, false);
             movieDialogPrefab.name = "MovieRewardView";
             movieDialogPrefab.gameObject.SetActive(false);

@@ -34,7 +34,7 @@ namespace Jalrara {
         }
 
         private GameObject _create(string name) {
-            GameObject go = (GameObject)Instantiate (Resources.Load<GameObject> ("Prefab/UIs/" + name));
+            GameObject go = Instantiate (Resources.Load<GameObject> ("Prefab/UIs/" + name));
             go.name = name;
             go.transform.SetParent (uiPoolList.transform, false);
             return go;
