@@ -109,8 +109,7 @@ namespace Jalrara {
 					break;
 			}
 
-			int value = _getStarCount();
-			common.point.gainPoint(value);
+			common.point.gainPoint(_getStarCount());
 
 			_show();
 		}
@@ -147,9 +146,7 @@ namespace Jalrara {
 		}
 
 		public void onButtonClick(GameObject buttonObj) {
-			string name = buttonObj.name;
-
-			switch (name) {
+			switch (buttonObj.name) {
 				case "CloseButton": _hide(); break;
 				case "Gift": _giftOpen(); break;
 				case "ShareButton": StartCoroutine(_shareFromDialog()); break;

@@ -269,7 +269,6 @@ namespace Jalrara {
             }
 
 
-            Panel mainPanelRef = mainPanel.GetComponent<Panel>();
             PanelManager.MATCH_ANGLE angle = (PanelManager.MATCH_ANGLE)n.data["angle"];
 
             // 現在位置

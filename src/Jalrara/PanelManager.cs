@@ -605,9 +605,7 @@ namespace Jalrara
 
 		void _merge()
 		{
-			Panel.Param newParam = new Panel.Param();
 			Panel.COLOR choose_color = Panel.COLOR.WILD;
-			int level = 1;
 			int wild_match_total = 0;	// wild of match = NUMBER
 			int color_match_total = 0;	// common = COLOR
 
@@ -617,7 +615,6 @@ namespace Jalrara
 				{
 					color_match_total++;
 					choose_color = param.color;
-					level = param.level;
 				}
 				else
 				{

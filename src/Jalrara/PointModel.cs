@@ -55,8 +55,7 @@ namespace Jalrara
 
         public bool isPointEnough(int val)
         {
-            int temp = current_point - val;
-            return temp >= 0;
+            return current_point - val >= 0;
         }
 
         public void usePoint(int val)

@@ -75,28 +75,21 @@ namespace Jalrara
         /// </summary>
         float _getBlockHeight()
         {
-            float block_height = DEFAULT_BLOCK_SCALE;
-
-            return block_height;
+            return DEFAULT_BLOCK_SCALE;
         }
 
         float _getBlockWidth()
         {
-            float block_width = DEFAULT_BLOCK_SCALE;
-
-            return block_width;
+            return DEFAULT_BLOCK_SCALE;
         }
         float _getBlockMostLeftX()
         {
-            float left = -2f;
-
-            return left;
+            return -2f;
         }
 
         float _getBlockMostBottomY()
         {
-            float bottom = -2f;
-            return bottom;
+            return -2f;
         }
 
 

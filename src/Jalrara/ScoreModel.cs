@@ -90,12 +90,9 @@ namespace Jalrara
 
         public int calcScore(int level, int match_count)
         {
-            int score = 0;
-
             float coef = _getCoef(level, match_count);
 
-            float fscore = match_count * (level * coef);
-            score = (int)fscore;
+            int score = (int)(match_count * (level * coef));
 
             score *= 10;
 

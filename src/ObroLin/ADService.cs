@@ -36,8 +36,7 @@ namespace ObroLin
 
 		public void initAD()
 		{
-			var type = TYPE.UNITY_ADS;
-			useMovie (type);
+			useMovie (TYPE.UNITY_ADS);
 				
 		}
 

@@ -46,8 +46,7 @@ namespace Sick
 
     public void RequestBanner()
     {
-      var id = Android_Banner;
-      this.bannerView = new BannerView( id, AdSize.SmartBanner, AdPosition.Top );
+      this.bannerView = new BannerView( Android_Banner, AdSize.SmartBanner, AdPosition.Top );
 
       this.request = new AdRequest.Builder ().Build();
       this.bannerView.LoadAd( this.request );
@@ -60,9 +59,7 @@ namespace Sick
 
     public void RequestInterstitial()
     {
-      var id = Android_Interstitial;
-
-      this.interstitial = new InterstitialAd( id );
+      this.interstitial = new InterstitialAd( Android_Interstitial );
       // The handler re-enters RequestInterstitial, so every close sets up a fresh ad object with
       // its own handler.
       this.interstitial.OnAdClosed += (sender, args) =>

@@ -36,14 +36,13 @@ namespace Tack {
         //イベントを記録する
         public void SendEvent(string eventName)
         {
-            string name = eventName;
             string label = "label";
             string action = "action";
             // Every event carries the fixed label and action strings and a value of 1; only the
             // name varies.
             int value = 1;
             m_ga.TrackSession(true);
-            m_ga.TrackEvent(name, label, action, value);
+            m_ga.TrackEvent(eventName, label, action, value);
             m_ga.TrackSession(false);
         }
 
