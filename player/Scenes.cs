@@ -98,7 +98,7 @@ namespace JalraraPlayer
             Obj("SoundManager", null, typeof(SoundManager));
             for (int i = 1; i <= 6; i++)
             {
-                // letters start invisible and small; _a fades them in and pops them to 0.8
+                // letters start invisible and small; _popIn fades them in and pops them to 0.8
                 var letter = Sprite("logo_spell0" + i, null, -1.5f + 0.6f * (i - 1), 0.5f, new Color(1f, 1f, 1f, 0f));
                 letter.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
             }

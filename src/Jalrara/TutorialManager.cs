@@ -228,8 +228,7 @@ namespace Jalrara {
 				return;
 			}
 
-			float ui = BASE_DURATION;
-			GameUtil.Instance.wait(ui, () => {
+			GameUtil.Instance.wait(BASE_DURATION, () => {
 				common.ui.openReview();
 			});
 		}
@@ -240,27 +239,27 @@ namespace Jalrara {
 				GameService.changeAvalableState(true, false);
 				return;
 			}
-			float ui = BASE_DURATION;
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "INFO";
-			ua.message     = StringManager.Instance.get("DIALOG_SALES_PREMIUM_PURCHASE");
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			float delay = BASE_DURATION;
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "INFO";
+			dialog.message     = StringManager.Instance.get("DIALOG_SALES_PREMIUM_PURCHASE");
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK ,
 				DialogManager.BUTTON_TYPE.CANCEL
 			};
-			ua.callback    = ((DialogManager.BUTTON_TYPE btn_title) => {
-				if (btn_title == DialogManager.BUTTON_TYPE.OK) {
+			dialog.callback    = ((DialogManager.BUTTON_TYPE type) => {
+				if (type == DialogManager.BUTTON_TYPE.OK) {
 					this.common.ui.purchaseOpen();
 				}
 			});
-			this._displayDialog(ua, ui);
+			this._displayDialog(dialog, delay);
 		}
 
 		//------------------------------------------------------------------------
 		// hint
 		//------------------------------------------------------------------------
 
-		// first star の start button で ill_to_dog を割り込ませる。一度だけ。
+		// first star の start button で HINT ダイアログ を割り込ませる。一度だけ。
 		private void _hintStar() {
 			if (SaveWrapper.getBool(KeyDefine.IS_DISPLAYED_HINT_FIRST_STAR, false)) {
 				return;
@@ -297,15 +296,15 @@ namespace Jalrara {
 		private void _wowFindWild(int level = 1) {
 			// ワイルドを発見済みだが、レベル開始時に再度呼ばれてしまう。
 			if (this.is_wild_found) { return; }
-			float ui = BASE_DURATION - 1;
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "WOW!";
-			ua.image_path  = "tutorial/wow_find_wild";
-			ua.message     = StringManager.Instance.get("DIALOG_TUTORIAL_FIND_WILD01");
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			float delay = BASE_DURATION - 1;
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "WOW!";
+			dialog.image_path  = "tutorial/wow_find_wild";
+			dialog.message     = StringManager.Instance.get("DIALOG_TUTORIAL_FIND_WILD01");
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui);
+			this._displayDialog(dialog, delay);
 
 			SaveWrapper.setBool(KeyDefine.IS_FOUND_WILD, true);
 			this.is_wild_found = true;
@@ -317,14 +316,14 @@ namespace Jalrara {
 			if (this.max_level >= level) { return; }
 
 			string l  = level.ToString();
-			float  ui = BASE_DURATION;
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "WOW!";
-			ua.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_LEVEL", l);
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			float  delay = BASE_DURATION;
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "WOW!";
+			dialog.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_LEVEL", l);
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui);
+			this._displayDialog(dialog, delay);
 
 			SaveWrapper.setInt(KeyDefine.MAX_LEVEL, level);
 			this.max_level = level;
@@ -381,194 +380,193 @@ namespace Jalrara {
 
 		//------------------------------------------------------------------------
 		private void _hintMatch(int match_count, int index = 1) {
-			float ui = BASE_DURATION - 1;
+			float delay = BASE_DURATION - 1;
 
-			string m = null;
-			string i = null;
+			string message = null;
+			string image_path = null;
 
 			switch(match_count) {
 			case 3:
 				// hint
 				if (!this._isFirstPlay()) { return; }
-				m = StringManager.Instance.get("DIALOG_TUTORIAL_THREE_MATCH01");
-				i = "tutorial/hint_three_match";
+				message = StringManager.Instance.get("DIALOG_TUTORIAL_THREE_MATCH01");
+				image_path = "tutorial/hint_three_match";
 				break;
 			case 5:
 				// hint
 				if (SaveWrapper.getBool(KeyDefine.IS_NORMAL_MATCHED_5, false)) { return; }
 				switch(index) {
 				case 1:
-					m = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH01");
-					i = "tutorial/hint_five_match03";
+					message = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH01");
+					image_path = "tutorial/hint_five_match03";
 					break;
 				case 2:
-					m = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH02");
-					i = "tutorial/hint_five_match01";
+					message = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH02");
+					image_path = "tutorial/hint_five_match01";
 					break;
 				case 3:
-					m = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH03");
-					i = "tutorial/hint_five_match02";
+					message = StringManager.Instance.get("DIALOG_TUTORIAL_FIVE_MATCH03");
+					image_path = "tutorial/hint_five_match02";
 					break;
 				}
 				break;
 			case 9:
 				// hint
-				m = StringManager.Instance.get("DIALOG_TUTORIAL_NINE_MATCH01");
-				i = "tutorial/hint_nine_match";
+				message = StringManager.Instance.get("DIALOG_TUTORIAL_NINE_MATCH01");
+				image_path = "tutorial/hint_nine_match";
 				break;
 			// これ以外は、hint
 			case 105:
-				m = StringManager.Instance.get("DIALOG_TUTORIAL_WILD_MATCH01");
-				i = "tutorial/hint_connect_match";
+				message = StringManager.Instance.get("DIALOG_TUTORIAL_WILD_MATCH01");
+				image_path = "tutorial/hint_connect_match";
 				break;
 			}
 
-			string l = match_count.ToString();
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title           = "HINT";
-			ua.message         = m;
-			ua.image_path      = i;
-			ua.buttonTypes     = new DialogManager.BUTTON_TYPE[]{
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title           = "HINT";
+			dialog.message         = message;
+			dialog.image_path      = image_path;
+			dialog.buttonTypes     = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui);
+			this._displayDialog(dialog, delay);
 		}
 
 		//------------------------------------------------------------------------
 		private void _wowNewNormalConnect(int match_count, int level = 1) {
-			float ui = BASE_DURATION;
+			float delay = BASE_DURATION;
 			string l = level.ToString();
 			switch (match_count) {
 			case 5:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_NORMAL_CONNECTED_5_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_NORMAL_CONNECTED_5_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION;
+				delay = BASE_DURATION;
 				break;
 			case 7:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_NORMAL_CONNECTED_7_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_NORMAL_CONNECTED_7_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION + 0.5f;
+				delay = BASE_DURATION + 0.5f;
 				break;
 			case 9:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_NORMAL_CONNECTED_9_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_NORMAL_CONNECTED_9_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION + 1f;
+				delay = BASE_DURATION + 1f;
 				break;
 			}
 			string m = match_count.ToString();
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "WOW!";
-			ua.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_NORMAL_CONNECT", l, m);
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "WOW!";
+			dialog.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_NORMAL_CONNECT", l, m);
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui - 0.7f); // ルールはろくにみないよねえ、多い。
+			this._displayDialog(dialog, delay - 0.7f); // ルールはろくにみないよねえ、多い。
 		}
 
 		//------------------------------------------------------------------------
 		private void _wowNewWildConnect(int match_count, int level = 1) {
-			float ui = BASE_DURATION;
+			float delay = BASE_DURATION;
 			string l = level.ToString();
 			switch (match_count) {
 			case 3:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_WILD_CONNECTED_3_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_WILD_CONNECTED_3_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION;
+				delay = BASE_DURATION;
 				break;
 			case 5:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_WILD_CONNECTED_5_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_WILD_CONNECTED_5_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION + 0.5f;
+				delay = BASE_DURATION + 0.5f;
 				break;
 			case 7:
 				SaveWrapper.incrementInt(KeyDefine.COUNT_WILD_CONNECTED_7_LEVEL_+ l);
 				if (SaveWrapper.getInt(KeyDefine.COUNT_WILD_CONNECTED_7_LEVEL_+ l) > 1) { return; }
-				ui = BASE_DURATION + 1f;
+				delay = BASE_DURATION + 1f;
 				break;
 			}
 			string m = match_count.ToString();
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "WOW!";
-			ua.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_WILD_CONNECT", l, m);
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "WOW!";
+			dialog.message     = StringManager.Instance.get("DIALOG_ACHIEVEMENT_WILD_CONNECT", l, m);
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui - 0.7f); // ルールはろくにみないよねえ、多い。
+			this._displayDialog(dialog, delay - 0.7f); // ルールはろくにみないよねえ、多い。
 		}
 
 		//------------------------------------------------------------------------
 		private void _wowNormalMatch(int match_count) {
 			if (this.is_normal_all_matched) { return; }
 
-			int   n = 0;
-			float u = BASE_DURATION;
+			int   bonus_count = 0;
+			float delay = BASE_DURATION;
 			switch(match_count) {
 			case 5:
 				if (SaveWrapper.getBool(KeyDefine.IS_NORMAL_MATCHED_5, false)) { return; }
-				n = 1;
-				u = BASE_DURATION;
+				bonus_count = 1;
+				delay = BASE_DURATION;
 				SaveWrapper.setBool(KeyDefine.IS_NORMAL_MATCHED_5, true);
 				break;
 			case 7:
 				if (SaveWrapper.getBool(KeyDefine.IS_NORMAL_MATCHED_7, false)) { return; }
-				n = 2;
-				u = BASE_DURATION + 0.5f;
+				bonus_count = 2;
+				delay = BASE_DURATION + 0.5f;
 				SaveWrapper.setBool(KeyDefine.IS_NORMAL_MATCHED_7, true);
 				break;
 			case 9:
 				if (SaveWrapper.getBool(KeyDefine.IS_NORMAL_MATCHED_9, false)) { return; }
-				n = 3;
-				u = BASE_DURATION + 1f;
+				bonus_count = 3;
+				delay = BASE_DURATION + 1f;
 				SaveWrapper.setBool(KeyDefine.IS_NORMAL_MATCHED_9, true);
 				break;
 			}
 
 			string m = match_count.ToString();
-			string s = n.ToString();
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title     = "HINT";
-			ua.message   = StringManager.Instance.get("DIALOG_TUTORIAL_BONUS_NORMAL01", m, s);
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			string bonus_str = bonus_count.ToString();
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title     = "HINT";
+			dialog.message   = StringManager.Instance.get("DIALOG_TUTORIAL_BONUS_NORMAL01", m, bonus_str);
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, u);
+			this._displayDialog(dialog, delay);
 		}
 
 		//------------------------------------------------------------------------
 		private void _wowWildMatch(int match_count) {
-			int   n = 0;
-			float u = BASE_DURATION;
+			int   bonus_count = 0;
+			float delay = BASE_DURATION;
 			switch(match_count) {
 			case 3:
 				if (SaveWrapper.getBool(KeyDefine.IS_WILD_MATCHED_3, false)) { return; }
-				n = 1;
-				u = BASE_DURATION;
+				bonus_count = 1;
+				delay = BASE_DURATION;
 				SaveWrapper.setBool(KeyDefine.IS_WILD_MATCHED_3, true);
 				break;
 			case 5:
 				if (SaveWrapper.getBool(KeyDefine.IS_WILD_MATCHED_5, false)) { return; }
-				n = 2;
-				u = BASE_DURATION + 0.5f;
+				bonus_count = 2;
+				delay = BASE_DURATION + 0.5f;
 				SaveWrapper.setBool(KeyDefine.IS_WILD_MATCHED_5, true);
 				break;
 			case 7:
 				if (SaveWrapper.getBool(KeyDefine.IS_WILD_MATCHED_7, false)) { return; }
-				n = 3;
-				u = BASE_DURATION + 1f;
+				bonus_count = 3;
+				delay = BASE_DURATION + 1f;
 				SaveWrapper.setBool(KeyDefine.IS_WILD_MATCHED_7, true);
 				break;
 			}
 
 			string m = match_count.ToString();
-			string s = n.ToString();
+			string bonus_str = bonus_count.ToString();
 
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title     = "HINT";
-			ua.message   = StringManager.Instance.get("DIALOG_TUTORIAL_BONUS_WILD01", m, s);
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title     = "HINT";
+			dialog.message   = StringManager.Instance.get("DIALOG_TUTORIAL_BONUS_WILD01", m, bonus_str);
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, u);
+			this._displayDialog(dialog, delay);
 
 		}
 
@@ -579,20 +577,19 @@ namespace Jalrara {
 			// シークレットマッチの発見。
 			if (SaveWrapper.getBool(KeyDefine.IS_FOUND_SECRET4)) { return; }
 
-			float ui = BASE_DURATION;
 			// ワイルドダイアログと同時に出す。
 
 			// note: 特殊な処理。
-			ui = BASE_DURATION - 0.5f;
+			float delay = BASE_DURATION - 0.5f;
 
-			DialogManager.Param ua = DialogManager.createParam();
-			ua.title       = "WOW!";
-			ua.image_path  = "tutorial/wow_multi_match_secret4";
-			ua.message     = StringManager.Instance.get("DIALOG_TUTORIAL_SECRET_MATCH01");
-			ua.buttonTypes = new DialogManager.BUTTON_TYPE[]{
+			DialogManager.Param dialog = DialogManager.createParam();
+			dialog.title       = "WOW!";
+			dialog.image_path  = "tutorial/wow_multi_match_secret4";
+			dialog.message     = StringManager.Instance.get("DIALOG_TUTORIAL_SECRET_MATCH01");
+			dialog.buttonTypes = new DialogManager.BUTTON_TYPE[]{
 				DialogManager.BUTTON_TYPE.OK
 			};
-			this._displayDialog(ua, ui);
+			this._displayDialog(dialog, delay);
 
 			SaveWrapper.setBool(KeyDefine.IS_FOUND_SECRET4, true);
 		}
