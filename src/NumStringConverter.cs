@@ -11,12 +11,12 @@ public class NumStringConverter : MonoBehaviour {
                     return num.ToString();
                 }
 
-                decimal decimalPart = num / (decimal) Math.Pow(10000, i);
-                int firstPlaces = ((int) decimalPart).ToString().Length;
+                decimal unitValue = num / (decimal) Math.Pow(10000, i);
+                int firstPlaces = ((int) unitValue).ToString().Length;
                 int digitLength = firstPlaces == 1 ? 2 : digit - firstPlaces;
 
-                string intPart = ((int) decimalPart).ToString();
-                string floatPart = ((int) ((decimalPart % 1) * (decimal) Math.Pow(10, digitLength))).ToString("D" + digitLength);
+                string intPart = ((int) unitValue).ToString();
+                string floatPart = ((int) ((unitValue % 1) * (decimal) Math.Pow(10, digitLength))).ToString("D" + digitLength);
 
                 string result = intPart;
                 if (digitLength > 0) {

@@ -155,8 +155,8 @@ namespace Jalrara
     {
       // Every 20th turn the next panel is wild. Turn 40 gives WILD, while turns 0 and 41 give a
       // random star colour.
-      int lv3 = 20;
-      if (GameService.current_turn != 0 && GameService.current_turn % lv3 == 0)
+      int wild_interval = 20;
+      if (GameService.current_turn != 0 && GameService.current_turn % wild_interval == 0)
       {
         //20ハンド目の倍数になるときはWild
         this.nextPanelColor = Panel.COLOR.WILD;

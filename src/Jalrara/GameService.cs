@@ -111,9 +111,7 @@ namespace Jalrara {
 		}
 
 		private void Update() {
-			STATE s = state;
-
-			switch (s) {
+			switch (state) {
 				case STATE.PLAYING:
 					_updatePlaying();
 					break;
@@ -346,8 +344,8 @@ namespace Jalrara {
 				dp.message = res.message;
 				dp.buttonTypes = new DialogManager.BUTTON_TYPE[] { res.ok_button, res.cancel_button };
 				dp.cancel_index = 1;
-				dp.callback = (DialogManager.BUTTON_TYPE btn_title) => {
-					if (btn_title == res.ok_button) {
+				dp.callback = (DialogManager.BUTTON_TYPE type) => {
+					if (type == res.ok_button) {
 						Application.OpenURL(res.url);
 					}
 				};

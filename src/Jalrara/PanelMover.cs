@@ -352,7 +352,7 @@ namespace Jalrara
             NotificationCenter.DefaultCenter.PostNotification(this, "onPanelFix", param);
         }
 
-        public void a()
+        public void logState()
         {
             Debug.Log("is_drag" + is_drag);
             Debug.Log("downed" + is_mouse_downed);

@@ -4,7 +4,7 @@ namespace Jalrara
 {
     public class SoundManager : MonoBehaviour
     {
-        string name = string.Empty;
+        string se_name = string.Empty;
 
         System.Collections.Generic.Dictionary<string, int> dic
         = new System.Collections.Generic.Dictionary<string, int>();
@@ -72,13 +72,13 @@ namespace Jalrara
 
         public void play(string str)
         {
-            name = str;
+            se_name = str;
             _play();
         }
 
         void _play()
         {
-            if (name == string.Empty) { return; }
+            if (se_name == string.Empty) { return; }
 
             var soundOn = SaveWrapper.getBool(KeyDefine.SOUND_ON);
 
@@ -86,31 +86,31 @@ namespace Jalrara
             {
                 if (GameUtil.isAndroid())
                 {
-                    string temp = string.Empty;
+                    string native_key = string.Empty;
 
                     foreach (string key in AndroidNativeList)
                     {
-                        if (name == key)
+                        if (se_name == key)
                         {
-                            temp = key;
+                            native_key = key;
                             break;
                         }
                     }
 
-                    if (temp != string.Empty && GameUtil.isEditor() == false)
+                    if (native_key != string.Empty && GameUtil.isEditor() == false)
                     {
                         AndroidNativeAudio.play(
-                           dic[temp]
+                           dic[native_key]
                         );
                     }
                     else
                     {
-                        AudioManager.Instance.PlaySe(name);
+                        AudioManager.Instance.PlaySe(se_name);
                     }
                 }
                 else
                 {
-                    AudioManager.Instance.PlaySe(name);
+                    AudioManager.Instance.PlaySe(se_name);
                 }
             }
         }
@@ -119,9 +119,9 @@ namespace Jalrara
         {
             switch (_name)
             {
-                case "result_score_rolling": name = "chime_tinkle_wood_bell_positive_02"; break;
-                case "result_score_zero": name = "voice_fun_small_character_emote_interested_01"; break;
-                case "result_rank_good": name = "collect_item_16"; break;
+                case "result_score_rolling": se_name = "chime_tinkle_wood_bell_positive_02"; break;
+                case "result_score_zero": se_name = "voice_fun_small_character_emote_interested_01"; break;
+                case "result_rank_good": se_name = "collect_item_16"; break;
                 default: return;
             }
 
@@ -131,9 +131,9 @@ namespace Jalrara
         {
             switch (_name)
             {
-                case "WOW!": name = "ui_menu_button_confirm_03"; break;
-                case "INFO": name = "ui_menu_button_click_19"; break;
-                case "HINT": name = "ui_menu_button_click_04"; break;
+                case "WOW!": se_name = "ui_menu_button_confirm_03"; break;
+                case "INFO": se_name = "ui_menu_button_click_19"; break;
+                case "HINT": se_name = "ui_menu_button_click_04"; break;
                 default: return;
             }
 
@@ -142,8 +142,7 @@ namespace Jalrara
 
         public void matching()
         {
-            int i = Random.Range(1, 10);
-            _setMouthSound(i);
+            _setMouthSound(Random.Range(1, 10));
 
             _play();
         }
@@ -152,18 +151,18 @@ namespace Jalrara
         {
             switch (index)
             {
-                case 0: name = "POP_Mouth_mono_0.6"; break;
-                case 1: name = "POP_Mouth_mono_0.7"; break;
-                case 2: name = "POP_Mouth_mono_0.8"; break;
-                case 3: name = "POP_Mouth_mono_0.9"; break;
-                case 4: name = "POP_Mouth_mono"; break;// 1.0
-                case 5: name = "POP_Mouth_mono_1.1"; break;
-                case 6: name = "POP_Mouth_mono_1.2"; break;
-                case 7: name = "POP_Mouth_mono_1.3"; break;
-                case 8: name = "POP_Mouth_mono_1.4"; break;
-                case 9: name = "POP_Mouth_mono_1.5"; break;
-                case 10: name = "POP_Mouth_mono_1.6"; break;
-                default: name = "POP_Mouth_mono"; break;
+                case 0: se_name = "POP_Mouth_mono_0.6"; break;
+                case 1: se_name = "POP_Mouth_mono_0.7"; break;
+                case 2: se_name = "POP_Mouth_mono_0.8"; break;
+                case 3: se_name = "POP_Mouth_mono_0.9"; break;
+                case 4: se_name = "POP_Mouth_mono"; break;// 1.0
+                case 5: se_name = "POP_Mouth_mono_1.1"; break;
+                case 6: se_name = "POP_Mouth_mono_1.2"; break;
+                case 7: se_name = "POP_Mouth_mono_1.3"; break;
+                case 8: se_name = "POP_Mouth_mono_1.4"; break;
+                case 9: se_name = "POP_Mouth_mono_1.5"; break;
+                case 10: se_name = "POP_Mouth_mono_1.6"; break;
+                default: se_name = "POP_Mouth_mono"; break;
             }
         }
         public void panelAction(string action_name, int index = 1)
@@ -178,8 +177,8 @@ namespace Jalrara
                     index = _getLevelSoundIndex(index, true);
                     _setMouthSound(index);
                     break;
-                case "put_pre": name = "put_pre"; break;
-                default: name = string.Empty; break;
+                case "put_pre": se_name = "put_pre"; break;
+                default: se_name = string.Empty; break;
             }
 
             _play();
@@ -190,25 +189,25 @@ namespace Jalrara
             index = Mathf.Min(index, 10);
             index = Mathf.Max(index, 1);
 
-            int moji = 9 - index;
+            int sound_index = 9 - index;
 
             if (is_put)
             {
-                moji -= 3;
-                moji = Mathf.Max(moji, 1);
+                sound_index -= 3;
+                sound_index = Mathf.Max(sound_index, 1);
             }
 
-            return moji;
+            return sound_index;
         }
 
         public void makeWild(int order = 1)
         {
             switch (order)
             {
-                case 1: name = "PUZZLE_Success_Piano_Three_Note_Fast_Bright_Soft_Dry_stereo"; break;
-                case 2: name = "PUZZLE_Success_Xylophone_1_Three_Note_Fast_Wet_stereo"; break;
-                case 3: name = "max_merge3"; break;
-                default: name = string.Empty; break;
+                case 1: se_name = "PUZZLE_Success_Piano_Three_Note_Fast_Bright_Soft_Dry_stereo"; break;
+                case 2: se_name = "PUZZLE_Success_Xylophone_1_Three_Note_Fast_Wet_stereo"; break;
+                case 3: se_name = "max_merge3"; break;
+                default: se_name = string.Empty; break;
             }
 
             _play();
@@ -218,12 +217,12 @@ namespace Jalrara
         {
             switch (button_name)
             {
-                case "retry": case "menu_open": case "share": name = "select01"; break;
-                case "star_button": name = "powerUp5"; break;
-                case "star_balloon_appear": name = string.Empty; break;
-                case "button_ng": name = string.Empty; break;
-                case "button_ok": name = string.Empty; break;
-                default: name = string.Empty; break;
+                case "retry": case "menu_open": case "share": se_name = "select01"; break;
+                case "star_button": se_name = "powerUp5"; break;
+                case "star_balloon_appear": se_name = string.Empty; break;
+                case "button_ng": se_name = string.Empty; break;
+                case "button_ok": se_name = string.Empty; break;
+                default: se_name = string.Empty; break;
             }
 
             _play();
@@ -233,8 +232,8 @@ namespace Jalrara
         {
             switch (sound_name)
             {
-                case "splash": name = "Item5A"; break;
-                case "confetti": name = "clapping-hands1"; break;
+                case "splash": se_name = "Item5A"; break;
+                case "confetti": se_name = "clapping-hands1"; break;
             }
 
             _play();
@@ -250,11 +249,11 @@ namespace Jalrara
                 case 5:
                 case 4:
 
-                    name = "clapping-hands1";
+                    se_name = "clapping-hands1";
                     break;
 
-                case 3: name = "clapping-hands1"; break;
-                case 2: name = "clapping-hands-small"; break;
+                case 3: se_name = "clapping-hands1"; break;
+                case 2: se_name = "clapping-hands-small"; break;
                 case 1: break;
             }
 

@@ -237,42 +237,40 @@ namespace Jalrara
                 param.state = (Panel.STATE)postedData[5];
                 param.hand_pos = (Panel.HAND_POS)postedData[6];
 
-                __commonSuffixLoadedPanel(param);
+                _placeLoadedPanel(param);
             }
 
-            var coroutine_list = jalrara.panel.afterFixedMethods(true);
-            yield return StartCoroutine(coroutine_list);
+            yield return StartCoroutine(jalrara.panel.afterFixedMethods(true));
 
             yield return null;
         }
 		
-        void __commonSuffixLoadedPanel(Panel.Param param)
+        void _placeLoadedPanel(Panel.Param param)
         {
             Vector3 pos = jalrara.position.convertPosition(param.col_pos, param.row_pos);
 
             GameObject go = (GameObject)Object.Instantiate(Resources.Load("Prefab/jalrara/Panel"), pos, Quaternion.identity);
 
-            Panel.Param _param = new Panel.Param();
-            _param = jalrara.panel.initPanelData(param.hand_pos, param.level, param.color, param.wild_type, param.state);
-            _param.col_pos = param.col_pos;
-            _param.row_pos = param.row_pos;
-            _param.match_state = Panel.MATCH_STATE.NONE;
-            _param.state = Panel.STATE.FIXED;
-            _param.is_loaded = true;
-            go.transform.GetComponent<Panel>().param = _param;
+            Panel.Param loadedParam = jalrara.panel.initPanelData(param.hand_pos, param.level, param.color, param.wild_type, param.state);
+            loadedParam.col_pos = param.col_pos;
+            loadedParam.row_pos = param.row_pos;
+            loadedParam.match_state = Panel.MATCH_STATE.NONE;
+            loadedParam.state = Panel.STATE.FIXED;
+            loadedParam.is_loaded = true;
+            go.transform.GetComponent<Panel>().param = loadedParam;
 
             go.transform.DOScale( new Vector3(1f, 1f, 1f),0.5f);
 
-            ___fix(go.transform.GetComponent<Panel>());
+            _fixLoadedPanel(go.transform.GetComponent<Panel>());
         }
 
-        void ___fix(Panel targetPanelClass)
+        void _fixLoadedPanel(Panel targetPanelClass)
         {
-            float animation = 0f;
+            float duration = 0f;
 
-            targetPanelClass.shadow.DOFade(0f, animation);
-            targetPanelClass.shadow.transform.DOLocalMoveY(targetPanelClass.defaultDentLocalPos.y - 0.03f, animation);
-            targetPanelClass.dent.transform.DOLocalMoveY(targetPanelClass.defaultDentLocalPos.y + 0.08f, animation);
+            targetPanelClass.shadow.DOFade(0f, duration);
+            targetPanelClass.shadow.transform.DOLocalMoveY(targetPanelClass.defaultDentLocalPos.y - 0.03f, duration);
+            targetPanelClass.dent.transform.DOLocalMoveY(targetPanelClass.defaultDentLocalPos.y + 0.08f, duration);
 
             targetPanelClass.transform.parent = jalrara.panel.fixedPanelList.transform;
             targetPanelClass.name = "Panel col:" +

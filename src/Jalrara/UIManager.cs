@@ -462,11 +462,11 @@ namespace Jalrara
                 DialogManager.BUTTON_TYPE.CANCEL
             };
 
-            dialog.callback = (btn_title) => {
-                if(btn_title == DialogManager.BUTTON_TYPE.REVIEW) {
+            dialog.callback = (type) => {
+                if(type == DialogManager.BUTTON_TYPE.REVIEW) {
                     SaveWrapper.setBool (KeyDefine.REVIEW_DONE, true);
                     Application.OpenURL (Define.REVIEW_URL);
-                } else if (btn_title == DialogManager.BUTTON_TYPE.MAIL) {
+                } else if (type == DialogManager.BUTTON_TYPE.MAIL) {
                     SaveWrapper.setBool (KeyDefine.REVIEW_DONE, true);
                     openMail();
                 }
@@ -605,7 +605,7 @@ namespace Jalrara
             yield return new WaitForSeconds(interval);
 
             _moveMenuUI(infoButton, is_reverse);
-            yield return new WaitForSeconds(0.05f);
+            yield return new WaitForSeconds(interval);
 
             _switchButtonProcessing(false);
 

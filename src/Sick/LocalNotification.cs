@@ -33,30 +33,29 @@ public class LocalNotification : SingletonMonoBehaviour<LocalNotification> {
 
     private void _register() {
         int counter = 0;
-        double tmpSeconds = 0;
-        tmpSeconds = _getAddSeconds(1);
-        if (tmpSeconds > 0) {
-            Debug.Log("通知時間01：" + DateTime.Now.AddSeconds(tmpSeconds) + " 秒数は" + tmpSeconds);
-            Notification.RegisterLocalNotification(counter++, tmpSeconds, _getMessage(1));
+        double seconds = _getAddSeconds(1);
+        if (seconds > 0) {
+            Debug.Log("通知時間01：" + DateTime.Now.AddSeconds(seconds) + " 秒数は" + seconds);
+            Notification.RegisterLocalNotification(counter++, seconds, _getMessage(1));
         }
     }
 
     private int _getAddSeconds(int index = 1) {
         int sec = 86400;
-        int undiscoveredGiftSum = SaveWrapper.getInt(KeyDefine.NOTIFICATION_GIFT_GOT_COUNT, 0);
-        if (undiscoveredGiftSum >= 10) {
+        int giftGotCount = SaveWrapper.getInt(KeyDefine.NOTIFICATION_GIFT_GOT_COUNT, 0);
+        if (giftGotCount >= 10) {
             sec = TimeClass.getSecondsByHours(23);
         }
-        else if (undiscoveredGiftSum >= 7) {
+        else if (giftGotCount >= 7) {
             sec = TimeClass.getSecondsByHours(6);
         }
-        else if (undiscoveredGiftSum >= 5) {
+        else if (giftGotCount >= 5) {
             sec = TimeClass.getSecondsByHours(3);
         }
-        else if (undiscoveredGiftSum >= 3) {
+        else if (giftGotCount >= 3) {
             sec = TimeClass.getSecondsByHours(1);
         }
-        else if (undiscoveredGiftSum >= 2) {
+        else if (giftGotCount >= 2) {
             sec = TimeClass.getSecondsByMinutes(30);
         }
         else {

@@ -36,15 +36,15 @@ namespace Tack {
 			
 
             WWW www = new WWW(url);
-			Session s = new Session();
+			Elapsed elapsed = new Elapsed();
 			while(true) {
 				// Elapsed time grows by each frame's delta; at 60 frames a second, the 10 s limit
 				// is reached after about 600 frames.
-				s.time += Time.deltaTime;
+				elapsed.time += Time.deltaTime;
 				if (www.isDone) {
 					break;
 				}
-				if (s.time >= TIMEOUT) {
+				if (elapsed.time >= TIMEOUT) {
 					Debug.Log("timeout");
 					break;
 				}
@@ -59,7 +59,7 @@ namespace Tack {
 
 
 
-		private class Session{
+		private class Elapsed{
 			public float time;
 		}
 	}
